@@ -1,0 +1,19 @@
+using System;
+using Abp.AutoMapper;
+using IwbZero.AppServiceBase;
+
+namespace WePlatform.WeModel.Engine.Dto
+{
+    [AutoMapTo(typeof(EngineInfo))]
+    public class EngineCreateDto : IwbEntityDto
+    {
+        [System.ComponentModel.DataAnnotations.StringLength(50)]
+        public string EngineName { get; set; }
+        [System.ComponentModel.DataAnnotations.StringLength(50)]
+        public string Version { get; set; }
+        [System.ComponentModel.DataAnnotations.StringLength(500)]
+        public string Description { get; set; }
+        [System.ComponentModel.DataAnnotations.StringLength(50)]
+        public string EngineTypeName { get; set; }
+    }
+}
