@@ -1,6 +1,6 @@
 using Abp.Runtime.Caching;
 using Abp.UI;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.CommonManager.AppGuids;
 using WePlatform.CommonManager.Notifications;
 using WePlatform.CommonManager.States;

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using System.Web.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.BaseSystem.Users.Dto;
 using WePlatform.WeLib.Knowledge.Plan.Dto;
 
@@ -12,7 +12,7 @@ namespace WePlatform.BaseSystem.Query
     /// <summary>
     /// Lookup queries for drop-downs and trees. Most lists come in pairs: a SelectListItem list for
     /// server-side MVC views and a string form for script-built menus. Methods taking a "no" filter
-    /// by category code rather than by Id. Paged queries take CalrivexPagedRequestDto and return ABP
+    /// by category code rather than by Id. Paged queries take IwbPagedRequestDto and return ABP
     /// PagedResultDto, so callers get the total count along with one page of items.
     /// GetChildSceneCategory returns JsTreeDto nodes for one parent, so a tree is loaded level by
     /// level. QuerySceneFlowByNo returns a single flow for a code rather than a page. The string
@@ -189,17 +189,17 @@ namespace WePlatform.BaseSystem.Query
         /// <summary>
         /// 获取用户列表
         /// </summary>
-        Task<PagedResultDto<UserDto>> QueryUsers(CalrivexPagedRequestDto input);
+        Task<PagedResultDto<UserDto>> QueryUsers(IwbPagedRequestDto input);
 
         /// <summary>
         /// 获取场景列表
         /// </summary>
-        Task<PagedResultDto<WeLib.Scene.Dto.SceneDto>> QueryScenes(CalrivexPagedRequestDto input);
+        Task<PagedResultDto<WeLib.Scene.Dto.SceneDto>> QueryScenes(IwbPagedRequestDto input);
 
         /// <summary>
         /// 查询行为规则
         /// </summary>
-        Task<PagedResultDto<WeLib.Guide.Dto.GuideDto>> QueryGuides(CalrivexPagedRequestDto input);
+        Task<PagedResultDto<WeLib.Guide.Dto.GuideDto>> QueryGuides(IwbPagedRequestDto input);
 
         /// <summary>
         /// 普通查找场景流程
@@ -209,7 +209,7 @@ namespace WePlatform.BaseSystem.Query
         /// <summary>
         /// 获取场景流程列表
         /// </summary>
-        Task<PagedResultDto<WeLib.SceneFlow.Dto.SceneFlowDto>> QuerySceneFlows(CalrivexPagedRequestDto input);
+        Task<PagedResultDto<WeLib.SceneFlow.Dto.SceneFlowDto>> QuerySceneFlows(IwbPagedRequestDto input);
 
         /// <summary>
         /// 获取场景分类的子节点

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using System.Web.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.BaseSystem.Roles.Dto;
 using WePlatform.BaseSystem.Users.Dto;
 
@@ -15,7 +15,7 @@ namespace WePlatform.BaseSystem.Roles
     /// and returns user Ids as long. Auth and GetPermissions serve role authorisation.
     /// </summary>
     public interface IRolesAppService :
-        ICalrivexZeroAsyncCrudAppService<RoleDto, int, CalrivexPagedRequestDto, RoleCreateDto, RoleUpdateDto>
+        ICalrivexZeroAsyncCrudAppService<RoleDto, int, IwbPagedRequestDto, RoleCreateDto, RoleUpdateDto>
     {
         /// <summary>
         /// 根据角色ID获取角色的信息，包含用户体系

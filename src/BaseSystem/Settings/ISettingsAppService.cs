@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.BaseSystem.Settings.Dto;
 
 namespace WePlatform.BaseSystem.Settings
@@ -8,7 +8,7 @@ namespace WePlatform.BaseSystem.Settings
     /// Settings keyed by long Id. LangRefresh is synchronous, unlike the other members.
     /// CacheRefresh takes a string id.
     /// </summary>
-    public interface ISettingsAppService : ICalrivexZeroAsyncCrudAppService<SettingDto, long, CalrivexPagedRequestDto, SettingCreateDto, SettingUpdateDto>
+    public interface ISettingsAppService : ICalrivexZeroAsyncCrudAppService<SettingDto, long, IwbPagedRequestDto, SettingCreateDto, SettingUpdateDto>
     {
         /// <summary>
         /// 修改登录背景图

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.BaseSystem.Users.Dto;
 
 namespace WePlatform.BaseSystem.Users
@@ -11,7 +11,7 @@ namespace WePlatform.BaseSystem.Users
     /// names, while roles elsewhere are keyed by int.
     /// </summary>
     public interface IUsersAppService :
-        ICalrivexZeroAsyncCrudAppService<UserDto, long, CalrivexPagedRequestDto, UserCreateDto, UserUpdateDto>
+        ICalrivexZeroAsyncCrudAppService<UserDto, long, IwbPagedRequestDto, UserCreateDto, UserUpdateDto>
     {
         /// <summary>
         /// 切换语言

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Abp.Domain.Services;
 using Abp.Web.Models;
-using CalrivexZero.Extension;
+using IwbZero.Extension;
 using WePlatform.Configuration;
 using WeEngine.CommonDto;
 

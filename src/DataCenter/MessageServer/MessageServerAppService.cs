@@ -9,14 +9,10 @@ using System.Threading.Tasks;
 using WeEngine.CommonDto;
 using WePlatform.ThirdPartySystem;
 using WePlatform.WeBase;
-using WePlatform.WeConfig;
 using WePlatform.WeLib;
-using CalrivexZero.Common;
-using WePlatform.Common.DictDto;
 using System.Dynamic;
-using WeEngine.CommonDto.Common;
-using CalrivexZero.ToolCommon;
-using CalrivexZero.ToolCommon.StringModel;
+using IwbZero.ToolCommon;
+using IwbZero.ToolCommon.StringModel;
 
 namespace WePlatform.DataCenter.MessageServer
 {

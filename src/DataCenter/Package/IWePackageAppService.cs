@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Abp.Domain.Services;
 using Abp.Web.Models;
-using CalrivexZero.Extension;
+using IwbZero.Extension;
 using WePlatform.Configuration;
 using WeEngine.CommonDto.WeInfo;
 

@@ -4,21 +4,19 @@ using Abp.Runtime.Caching;
 using Abp.UI;
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
+using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
 using WeEngine.CommonDto;
-using WeEngine.CommonDto.Common;
 using WeEngine.CommonDto.WeInfo;
 using WePlatform.Authorization.Users;
 using WePlatform.Common;
-using WePlatform.Common.SceneModel;
-using WePlatform.Common.SceneModel.Dto;
 using WePlatform.ThirdPartySystem;
 using WePlatform.WeBase;
 using WePlatform.WeLib;
 using WePlatform.WeLib.Package;
+using WePlatform.WeLib.Scene;
 
 namespace WePlatform.DataCenter.Package
 {
@@ -75,7 +73,7 @@ namespace WePlatform.DataCenter.Package
         /// </summary>
         public async Task<WePackageDto> GetPackageInfo(string no)
         {
-            return await CacheManager.GetCache("WePlatformPackageCache").GetAsync("P" + no, async () =>
+            return await CacheManager.GetCache("WePlatformPackageCache").AsTyped<string, WePackageDto>().GetAsync("P" + no, async () =>
             {
                 var one = await PackageRepository.GetAllIncluding(a => a.SceneCategoryInfo, a => a.EngineModelInfo, a => a.EngineModelInfo.EngineInfo).
                 Where(a => a.PackageState == (int)DictConstants.IsSolidified.Solidified)
@@ -113,7 +111,7 @@ namespace WePlatform.DataCenter.Package
         /// </summary>
         public async Task<WePackageXmlDto> GetPackageXml(string no)
         {
-            return await CacheManager.GetCache("WePlatformPackageCache").GetAsync($"PX" + no, async () =>
+            return await CacheManager.GetCache("WePlatformPackageCache").AsTyped<string, WePackageXmlDto>().GetAsync($"PX" + no, async () =>
                 {
                     var xml = await XmlRepository.FirstOrDefaultAsync(a => a.PackageNo == no);
 

@@ -3,7 +3,7 @@ using Abp.Application.Services.Dto;
 using Abp.Domain.Services;
 using Abp.Web.Models;
 using WePlatform.DataCenter.SjPackage.Dto;
-using CalrivexZero.Extension;
+using IwbZero.Extension;
 using WePlatform.Configuration;
 
 namespace WePlatform.DataCenter.SjPackage

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeBase.BehaviorRole.Dto;
 
 namespace WePlatform.WeBase.BehaviorRole
@@ -11,7 +11,7 @@ namespace WePlatform.WeBase.BehaviorRole
     /// DeleteRole takes both an Id and an int relateNo, so deletion goes through this rather than
     /// plain CRUD delete.
     /// </summary>
-    public interface IBehaviorRoleAppService : ICalrivexZeroAsyncCrudAppService<BehaviorRoleDto, string, CalrivexPagedRequestDto,
+    public interface IBehaviorRoleAppService : ICalrivexZeroAsyncCrudAppService<BehaviorRoleDto, string, IwbPagedRequestDto,
         BehaviorRoleCreateDto, BehaviorRoleUpdateDto>
     {
         /// <summary>

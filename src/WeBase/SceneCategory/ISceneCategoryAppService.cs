@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeBase.SceneCategory.Dto;
 
 namespace WePlatform.WeBase.SceneCategory
@@ -10,7 +10,7 @@ namespace WePlatform.WeBase.SceneCategory
     /// Scene categories keyed by string Id. GetEntityById and GetEntityByNo differ only in the key
     /// used; Id and code are separate values.
     /// </summary>
-    public interface ISceneCategoryAppService : ICalrivexZeroAsyncCrudAppService<SceneCategoryDto, string, CalrivexPagedRequestDto, 
+    public interface ISceneCategoryAppService : ICalrivexZeroAsyncCrudAppService<SceneCategoryDto, string, IwbPagedRequestDto, 
         SceneCategoryCreateDto, SceneCategoryUpdateDto>
     {
         /// <summary>

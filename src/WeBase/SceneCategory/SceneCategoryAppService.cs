@@ -9,11 +9,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using System.Web.Mvc;
-using WeEngine.Base.ProxyService;
+using Microsoft.AspNetCore.Mvc.Rendering;
 using System;
 using WePlatform.WeBase.SceneCategory.Dto;
-using WeEngine.Base;
 
 namespace WePlatform.WeBase.SceneCategory
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
+using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using System.Web.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
 using Abp.Auditing;
 using Abp.Authorization;
 using Abp.Application.Services.Dto;
@@ -17,15 +17,11 @@ using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
 using WePlatform;
-using CalrivexZero.AppServiceBase;
-using CalrivexZero.Auditing;
-using CalrivexZero.Entities;
-using CalrivexZero.Resource;
-using CalrivexZero.ToolCommon.Enum;
-using CalrivexZero.ToolCommon.FileModel;
-using CalrivexZero.ToolCommon.GuidModel.AppServices;
-using CalrivexZero.ToolCommon.Lambda;
-using CalrivexZero.ToolCommon.StringModel;
+using IwbZero.AppServiceBase;
+using IwbZero.Auditing;
+using IwbZero.ToolCommon.Enum;
+using IwbZero.ToolCommon.Lambda;
+using IwbZero.ToolCommon.StringModel;
 using WePlatform.WeLib.Behavior.Dto;
 
 namespace WePlatform.WeLib.Behavior
@@ -35,7 +31,7 @@ namespace WePlatform.WeLib.Behavior
     /// </summary>
     [AbpAuthorize(new string[] { })]
     [AuditLog("行为规则库管理", "")]
-    public class BehaviorAppService : CalrivexAsyncCrudAppService<BehaviorInfo, BehaviorDto, string, CalrivexPagedRequestDto, BehaviorCreateDto, BehaviorUpdateDto>
+    public class BehaviorAppService : IwbAsyncCrudAppService<BehaviorInfo, BehaviorDto, string, IwbPagedRequestDto, BehaviorCreateDto, BehaviorUpdateDto>
         , IBehaviorAppService
     {
         public BehaviorAppService(ICacheManager cacheManager, IRepository<BehaviorInfo, string> repository,
@@ -292,7 +288,7 @@ namespace WePlatform.WeLib.Behavior
         /// <returns></returns>
         [DisableAuditing]
         [AbpAuthorize("Pages.ResourceMg.BehaviorMg.Query")]
-        public override async Task<PagedResultDto<BehaviorDto>> GetAll(CalrivexPagedRequestDto input)
+        public override async Task<PagedResultDto<BehaviorDto>> GetAll(IwbPagedRequestDto input)
         {
             var query = CreateFilteredQuery(input);
 
@@ -460,7 +456,7 @@ namespace WePlatform.WeLib.Behavior
         /// 创建过滤器
         /// </summary>
         /// <returns></returns>
-        protected override IQueryable<BehaviorInfo> CreateFilteredQuery(CalrivexPagedRequestDto input)
+        protected override IQueryable<BehaviorInfo> CreateFilteredQuery(IwbPagedRequestDto input)
         {
             // SceneCategoryInfo is included because the sceneCategory search filters on its
             // CategoryPath.

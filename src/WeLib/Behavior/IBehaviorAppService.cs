@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeLib.Behavior.Dto;
 
 namespace WePlatform.WeLib.Behavior
@@ -11,7 +11,7 @@ namespace WePlatform.WeLib.Behavior
     /// Behaviours keyed by string Id. GetRoleNos and GetKnowledgeNos return related codes for a
     /// behaviour code, not full entities. Lookups are by EntityDto, Id or code.
     /// </summary>
-    public interface IBehaviorAppService : ICalrivexZeroAsyncCrudAppService<BehaviorDto, string, CalrivexPagedRequestDto,
+    public interface IBehaviorAppService : ICalrivexZeroAsyncCrudAppService<BehaviorDto, string, IwbPagedRequestDto,
         BehaviorCreateDto, BehaviorUpdateDto>
     {
         /// <summary>

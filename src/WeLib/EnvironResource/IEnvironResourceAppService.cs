@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeLib.EnvironResource.Dto;
 
 namespace WePlatform.WeLib.EnvironResource
@@ -10,7 +10,7 @@ namespace WePlatform.WeLib.EnvironResource
     /// Environment resources keyed by string Id. Lookups are by EntityDto, Id or code, and callers
     /// must pass the key of the right kind.
     /// </summary>
-    public interface IEnvironResourceAppService : ICalrivexZeroAsyncCrudAppService<EnvironResourceDto, string, CalrivexPagedRequestDto,
+    public interface IEnvironResourceAppService : ICalrivexZeroAsyncCrudAppService<EnvironResourceDto, string, IwbPagedRequestDto,
         EnvironResourceCreateDto, EnvironResourceUpdateDto>
     {
         /// <summary>

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeLib.Guide.Dto;
 
 namespace WePlatform.WeLib.Guide
@@ -10,7 +10,7 @@ namespace WePlatform.WeLib.Guide
     /// Guidance rules served through Guide DTOs, keyed by string Id. Lookups are by EntityDto, Id
     /// or code.
     /// </summary>
-    public interface IPromptAppService : ICalrivexZeroAsyncCrudAppService<GuideDto, string, CalrivexPagedRequestDto, 
+    public interface IPromptAppService : ICalrivexZeroAsyncCrudAppService<GuideDto, string, IwbPagedRequestDto, 
         GuideCreateDto, GuideUpdateDto>
     {
         /// <summary>

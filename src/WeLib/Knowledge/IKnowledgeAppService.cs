@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeLib.Knowledge.Dto;
 
 namespace WePlatform.WeLib.Knowledge
@@ -10,7 +10,7 @@ namespace WePlatform.WeLib.Knowledge
     /// Knowledge entries keyed by string Id. Lookups are by EntityDto, Id or code. The Id and the
     /// code are distinct keys.
     /// </summary>
-    public interface IKnowledgeAppService : ICalrivexZeroAsyncCrudAppService<KnowledgeDto, string, CalrivexPagedRequestDto, 
+    public interface IKnowledgeAppService : ICalrivexZeroAsyncCrudAppService<KnowledgeDto, string, IwbPagedRequestDto, 
         KnowledgeCreateDto, KnowledgeUpdateDto>
     {
         /// <summary>

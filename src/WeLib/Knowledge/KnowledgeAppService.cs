@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
+using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -11,9 +11,7 @@ using Abp.Application.Services.Dto;
 using Abp.Runtime.Caching;
 
 using IwbZero.Runtime.Session;
-using IwbZero.Logging;
 using IwbZero.AppServiceBase;
-using IwbZero.UI;
 using IwbZero.Extension;
 using IwbZero.Auditing;
 using IwbZero.ToolCommon.StringModel;
@@ -53,10 +51,10 @@ namespace WePlatform.WeLib.Knowledge
 
         #region Overrides
         [DisableAuditing]
-        public override async Task<List<System.Web.Mvc.SelectListItem>> GetSelectList()
+        public override async Task<List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>> GetSelectList()
         {
             var data = await Repository.GetAllListAsync();
-            var list = new List<System.Web.Mvc.SelectListItem> { new System.Web.Mvc.SelectListItem() { Text = "请选择...", Value = "", Selected = true } };
+            var list = new List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem> { new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem() { Text = "请选择...", Value = "", Selected = true } };
             foreach (var item in data)
             {
             }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WeEngine.ComponentInfo;
 using WePlatform.WeLib.Package.Dto;
 
@@ -14,7 +14,7 @@ namespace WePlatform.WeLib.Package
     /// their outcome as a bool. GetVariable returns the engine's ComponentVariable output
     /// variables. Assessment roles are set with SetAssessRole and read back with GetPackageRoles.
     /// </summary>
-    public interface IPackageAppService : ICalrivexZeroAsyncCrudAppService<PackageDto, string, CalrivexPagedRequestDto,
+    public interface IPackageAppService : ICalrivexZeroAsyncCrudAppService<PackageDto, string, IwbPagedRequestDto,
         PackageCreateDto, PackageUpdateDto>
     {
         /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeLib.Scene.Dto;
 
 namespace WePlatform.WeLib.Scene
@@ -10,7 +10,7 @@ namespace WePlatform.WeLib.Scene
     /// Scene service: CRUD keyed by string id, plus lookups by scene number and spreadsheet import
     /// and export.
     /// </summary>
-    public interface ISceneAppService : ICalrivexZeroAsyncCrudAppService<SceneDto, string, CalrivexPagedRequestDto,
+    public interface ISceneAppService : ICalrivexZeroAsyncCrudAppService<SceneDto, string, IwbPagedRequestDto,
         SceneCreateDto,SceneUpdateDto>
     {
         Task<List<string>> GetSceneGuideByNo(string no);
@@ -22,7 +22,7 @@ namespace WePlatform.WeLib.Scene
         /// <summary>
         /// Takes the same paged request as listing, so the export can follow the list filter.
         /// </summary>
-        Task<string> Export(CalrivexPagedRequestDto input);
+        Task<string> Export(IwbPagedRequestDto input);
         
             /// <summary>
             /// Returns the SceneInfo entity, not the DTO used by the CRUD methods.

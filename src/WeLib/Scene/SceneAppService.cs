@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
+using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using System.Web.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
 using Abp.Auditing;
 using Abp.Authorization;
 using Abp.Domain.Repositories;
@@ -17,15 +17,13 @@ using IwbZero.ToolCommon.Lambda;
 using IwbZero.ToolCommon.LogHelpers;
 using IwbZero.ToolCommon.StringModel;
 using NPOI.SS.UserModel;
-using WePlatform.WeLib.Rankings;
 using WePlatform.WeLib.Scene.Dto;
 using System.Configuration;
 using Abp.Application.Services.Dto;
 using Abp.Runtime.Caching;
-using WePlatform.WeBase.RoleRelateCategory;
 using WePlatform.WeBase.SceneCategory;
 using WeEngine.Enum;
-using WePlatform.WeLib.SceneRelated.Dto;
+using IwbZero.ToolCommon.Enum;
 
 namespace WePlatform.WeLib.Scene
 {

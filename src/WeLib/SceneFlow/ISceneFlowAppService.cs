@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeLib.Scene.Dto;
 using WePlatform.WeModel.Model.Dto;
 using WePlatform.WeLib.SceneFlow.Dto;
@@ -10,7 +10,7 @@ namespace WePlatform.WeLib.SceneFlow
     /// <summary>
     /// Scene flow service: CRUD keyed by string id, plus copying an existing flow.
     /// </summary>
-    public interface ISceneFlowAppService : ICalrivexZeroAsyncCrudAppService<SceneFlowDto, string, CalrivexPagedRequestDto, SceneFlowCreateDto,SceneFlowUpdateDto>
+    public interface ISceneFlowAppService : ICalrivexZeroAsyncCrudAppService<SceneFlowDto, string, IwbPagedRequestDto, SceneFlowCreateDto,SceneFlowUpdateDto>
     {
         /// <summary>
         /// Copies the flow whose id is given in the input.

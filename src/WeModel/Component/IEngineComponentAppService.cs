@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 
 using WePlatform.WeModel.Component.Dto;
 
@@ -9,7 +9,7 @@ namespace WePlatform.WeModel.Component
     /// <summary>
     /// Engine component service: CRUD keyed by string id, with entity lookups by id or number.
     /// </summary>
-    public interface IEngineComponentAppService : ICalrivexZeroAsyncCrudAppService<EngineComponentDto, string, CalrivexPagedRequestDto,
+    public interface IEngineComponentAppService : ICalrivexZeroAsyncCrudAppService<EngineComponentDto, string, IwbPagedRequestDto,
         EngineComponentCreateDto,EngineComponentUpdateDto>
     {
         

@@ -13,17 +13,7 @@ using Abp.Collections.Extensions;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using IwbZero.AppServiceBase;
-using IwbZero.Dependency;
-using IwbZero.DataDic;
-using IwbZero.Logging;
-using IwbZero.Logging.ErrorHandles;
-using IwbZero.QrtzTask.Common;
-using IwbZero.SyncData;
-using IwbZero.Validation;
-using IwbZero.Sessions;
-using IwbZero.Authorization.Users;
 using WePlatform.WeModel.Engine.Dto;
-using External = IwbZero.Extensions.ExternalExtensions;
 
 namespace WePlatform.WeModel.Engine
 {
@@ -48,13 +38,13 @@ IwbPagedRequestDto, EngineCreateDto, EngineUpdateDto>, IEngineAppService
 
         [Abp.Auditing.DisableAuditing]
         public override async Task
-<List<System.Web.Mvc.SelectListItem>>
+<List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>>
  GetSelectList()
         {
             var infos = await Repository.GetAllListAsync();
-            var list =new List<System.Web.Mvc.SelectListItem>
+            var list =new List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>
             {
-                new System.Web.Mvc.SelectListItem
+                new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem
                 {
                     Text="请选择...",
                     Value="",
@@ -63,7 +53,7 @@ IwbPagedRequestDto, EngineCreateDto, EngineUpdateDto>, IEngineAppService
             };
             foreach(var info in infos)
             {
-                list.Add(new System.Web.Mvc.SelectListItem
+                list.Add(new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem
                 {
                     Value=info.Id,
                     Text=info.EngineName,

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeModel.Component.Dto;
 using WePlatform.WeModel.Engine.Dto;
 using WePlatform.WeModel.Model.Dto;
@@ -10,7 +10,7 @@ namespace WePlatform.WeModel.Engine
     /// <summary>
     /// Engine service: CRUD keyed by string id, with entity lookups by id or number.
     /// </summary>
-    public interface IEngineAppService : ICalrivexZeroAsyncCrudAppService<EngineDto, string, CalrivexPagedRequestDto,
+    public interface IEngineAppService : ICalrivexZeroAsyncCrudAppService<EngineDto, string, IwbPagedRequestDto,
         EngineCreateDto,EngineUpdateDto>
     {
             

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using System.Web.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
 using Abp.Application.Services.Dto;
 using Abp.Auditing;
 using Abp.Domain.Repositories;

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeModel.Eval.Dto;
 using WePlatform.WeModel.Model.Dto;
 
@@ -10,7 +10,7 @@ namespace WePlatform.WeModel.Eval
     /// <summary>
     /// Evaluation model service: CRUD keyed by string id, with entity lookups by id or number.
     /// </summary>
-    public interface IEvalModelAppService : ICalrivexZeroAsyncCrudAppService<EvalModelDto, string, CalrivexPagedRequestDto,
+    public interface IEvalModelAppService : ICalrivexZeroAsyncCrudAppService<EvalModelDto, string, IwbPagedRequestDto,
         EvalModelCreateDto,EvalModelUpdateDto>
     {
         

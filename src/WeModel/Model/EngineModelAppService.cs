@@ -46,14 +46,14 @@ namespace WePlatform.WeModel.Model
         /// 下拉列表框（SelectList）
         /// </summary>
         [DisableAuditing]
-        public override async Task<List<System.Web.Mvc.SelectListItem>> GetSelectList()
+        public override async Task<List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>> GetSelectList()
         {
             var list = await Repository.GetAllListAsync();
             // The empty-valued placeholder always comes first and is preselected, so the list is
             // never empty even with no models stored.
-            var selectList = new List<System.Web.Mvc.SelectListItem>()
+            var selectList = new List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>()
             {
-                new System.Web.Mvc.SelectListItem
+                new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem
                 {
                     Text = "请选择...",
                     Value = "",
@@ -64,7 +64,7 @@ namespace WePlatform.WeModel.Model
             // Items keep the order the repository returns them in, because no sort is applied.
             foreach (var item in list)
             {
-                selectList.Add(new System.Web.Mvc.SelectListItem
+                selectList.Add(new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem
                 {
                     Value = item.Id,
                     Text = item.ModelName

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 
 using WePlatform.WeModel.Model.Dto;
 
@@ -9,7 +9,7 @@ namespace WePlatform.WeModel.Model
     /// <summary>
     /// Engine model service: CRUD keyed by string id, with entity lookups by id or number.
     /// </summary>
-    public interface IEngineModelAppService : ICalrivexZeroAsyncCrudAppService<EngineModelDto, string, CalrivexPagedRequestDto,
+    public interface IEngineModelAppService : ICalrivexZeroAsyncCrudAppService<EngineModelDto, string, IwbPagedRequestDto,
         EngineModelCreateDto,EngineModelUpdateDto>
     {
    

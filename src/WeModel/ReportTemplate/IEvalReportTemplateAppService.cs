@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeModel.Model.Dto;
 using WePlatform.WeModel.ReportTemplate.Dto;
 
@@ -9,7 +9,7 @@ namespace WePlatform.WeModel.ReportTemplate
     /// <summary>
     /// Report template service: CRUD keyed by string id, with entity lookups by id or number.
     /// </summary>
-    public interface IEvalReportTemplateAppService : ICalrivexZeroAsyncCrudAppService<EvalReportTemplateDto, string, CalrivexPagedRequestDto,
+    public interface IEvalReportTemplateAppService : ICalrivexZeroAsyncCrudAppService<EvalReportTemplateDto, string, IwbPagedRequestDto,
         EvalReportTemplateCreateDto,EvalReportTemplateUpdateDto>
     {
         

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeModel.Model.Dto;
 using WePlatform.WeModel.Target.Dto;
 
@@ -9,7 +9,7 @@ namespace WePlatform.WeModel.Target
     /// <summary>
     /// Evaluation target service: CRUD keyed by string id, with entity lookups by id or number.
     /// </summary>
-    public interface IEvalTargetAppService : ICalrivexZeroAsyncCrudAppService<EvalTargetDto, string, CalrivexPagedRequestDto,
+    public interface IEvalTargetAppService : ICalrivexZeroAsyncCrudAppService<EvalTargetDto, string, IwbPagedRequestDto,
         EvalTargetCreateDto,EvalTargetUpdateDto>
     {
        

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Abp.Application.Services.Dto;
 using Abp.AutoMapper;
-using CalrivexZero.Runtime.Session;
+using IwbZero.Runtime.Session;
 using WePlatform.Authorization.Users;
 
 namespace WePlatform.BaseSystem.Sessions.Dto

@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using Abp.AutoMapper;
 using AutoMapper.Configuration.Annotations;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 
 namespace WePlatform.WeBase.BehaviorRole.Dto
 {
@@ -10,7 +10,7 @@ namespace WePlatform.WeBase.BehaviorRole.Dto
     /// optional here, unlike on update.
     /// </summary>
     [AutoMapTo(typeof(BehaviorRoleInfo))]
-    public class BehaviorRoleCreateDto : CalrivexEntityDto
+    public class BehaviorRoleCreateDto : IwbEntityDto
     {
         #region Columns
 

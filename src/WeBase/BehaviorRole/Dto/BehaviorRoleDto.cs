@@ -1,7 +1,7 @@
 using Abp.Application.Services.Dto;
 using Abp.AutoMapper;
 using AutoMapper.Configuration.Annotations;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 
 namespace WePlatform.WeBase.BehaviorRole.Dto
 {

@@ -2,7 +2,7 @@ using System.ComponentModel.DataAnnotations;
 using Abp.AutoMapper;
 using Abp.Application.Services.Dto;
 using AutoMapper.Configuration.Annotations;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 
 namespace WePlatform.WeBase.BehaviorRole.Dto
 {

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Abp.AutoMapper;
-using CalrivexZero.AppServiceBase;
-using CalrivexZero.ToolCommon.AttributeModel;
+using IwbZero.AppServiceBase;
 
 namespace WePlatform.WeLib.Behavior.Dto
 {
@@ -11,7 +10,7 @@ namespace WePlatform.WeLib.Behavior.Dto
     /// the service turns them into link rows.
     /// </summary>
     [AutoMapTo(typeof(BehaviorInfo))]
-    public class BehaviorCreateDto : CalrivexEntityDto
+    public class BehaviorCreateDto : IwbEntityDto
     {
         /// <summary>
         /// 行为规则名称

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
+using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Web.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
 using Abp.Application.Services.Dto;
 using Abp.Auditing;
 using Abp.Authorization;
@@ -12,7 +12,7 @@ using Abp.Runtime.Caching;
 using IwbZero.Auditing;
 using IwbZero.AppServiceBase;
 using WePlatform.WeLib.Knowledge.Plan.Dto;
-using System.Web.WebPages;
+using IwbZero.ToolCommon.StringModel;
 
 namespace WePlatform.WeLib.Knowledge.Plan
 {

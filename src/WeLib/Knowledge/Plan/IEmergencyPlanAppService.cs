@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeLib.Knowledge.Plan.Dto;
 
 namespace WePlatform.WeLib.Knowledge.Plan
@@ -12,7 +12,7 @@ namespace WePlatform.WeLib.Knowledge.Plan
     /// GetChildPlan. Plan content rows use EntityDto with its default int key, so content keys
     /// differ from plan keys. SetUse toggles a content row between enabled and disabled.
     /// </summary>
-    public interface IEmergencyPlanAppService : ICalrivexZeroAsyncCrudAppService<EmergencyPlanDto, string, CalrivexPagedRequestDto,
+    public interface IEmergencyPlanAppService : ICalrivexZeroAsyncCrudAppService<EmergencyPlanDto, string, IwbPagedRequestDto,
         EmergencyPlanCreateDto, EmergencyPlanUpdateDto>
     {
         /// <summary>

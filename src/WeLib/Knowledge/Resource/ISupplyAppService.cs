@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Abp.Application.Services;
 using Abp.Application.Services.Dto;
-using CalrivexZero.AppServiceBase;
+using IwbZero.AppServiceBase;
 using WePlatform.WeLib.Knowledge.Resource.Dto;
 
 namespace WePlatform.WeLib.Knowledge.Resource
@@ -10,7 +10,7 @@ namespace WePlatform.WeLib.Knowledge.Resource
     /// Emergency supplies use the EmergencyResource DTOs, keyed by string Id. Lookups are by
     /// EntityDto, Id or code.
     /// </summary>
-    public interface ISupplyAppService : ICalrivexZeroAsyncCrudAppService<EmergencyResourceDto, string, CalrivexPagedRequestDto,
+    public interface ISupplyAppService : ICalrivexZeroAsyncCrudAppService<EmergencyResourceDto, string, IwbPagedRequestDto,
         EmergencyResourceCreateDto, EmergencyResourceUpdateDto>
     {
         /// <summary>

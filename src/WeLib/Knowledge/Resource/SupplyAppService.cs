@@ -10,8 +10,7 @@ using System.Threading.Tasks;
 using Abp.Runtime.Caching;
 using AutoMapper;
 using WePlatform.WeLib.Knowledge.Resource.Dto;
-using WePlatform.WeLib.Public;
-using System.Web.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace WePlatform.WeLib.Knowledge.Resource
 {

@@ -21,6 +21,12 @@ namespace WePlatform.WeLib.Scene.Dto
         /// </summary>
         public decimal BehaviorWeight { get; set; }
 
+        public string BehaviorName { get; set; }
+
+        public string BehaviorTypeNo { get; set; }
+
+        public string BehaviorTypeName { get; set; }
+
     }
 
 }

@@ -1,0 +1,47 @@
+using System.Linq;
+using Abp.Dependency;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.Configuration;
+using WePlatform.Authorization;
+using WePlatform.Authorization.Roles;
+using WePlatform.Authorization.Users;
+
+namespace WePlatform.EntityFrameworkCore
+{
+    /// <summary>
+    /// Makes the schema from the model and seeds what the program needs to start: the admin role holding
+    /// every permission, and the admin user in it.
+    /// </summary>
+    public static class SeedData
+    {
+        public static void Run(IIocResolver iocResolver, IConfiguration configuration)
+        {
+            using var context = iocResolver.ResolveAsDisposable<WePlatformDbContext>();
+            var db = context.Object;
+            db.Database.EnsureCreated();
+
+            var adminRole = db.Roles.FirstOrDefault(r => r.Name == "Admin");
+            if (adminRole == null)
+            {
+                adminRole = db.Roles.Add(new Role { Name = "Admin", DisplayName = "管理员", IsStatic = true }).Entity;
+                db.SaveChanges();
+            }
+            var granted = db.RolePermissions.Where(p => p.RoleId == adminRole.Id).Select(p => p.Name).ToList();
+            foreach (var name in WePlatformAuthorizationProvider.AllPermissionNames().Except(granted))
+            {
+                db.RolePermissions.Add(new RolePermission { RoleId = adminRole.Id, Name = name });
+            }
+
+            var userName = configuration["Admin:UserName"];
+            if (!db.Users.Any(u => u.UserName == userName))
+            {
+                var admin = new User { UserName = userName, Name = userName, UserType = 0, IsActive = true };
+                admin.Password = new PasswordHasher<User>().HashPassword(admin, configuration["Admin:Password"]);
+                db.Users.Add(admin);
+                db.SaveChanges();
+                db.UserRoles.Add(new UserRole { UserId = admin.Id, RoleId = adminRole.Id });
+            }
+            db.SaveChanges();
+        }
+    }
+}

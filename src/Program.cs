@@ -1,0 +1,36 @@
+using Abp;
+using Abp.AspNetCore;
+using Abp.Dependency;
+using Abp.AspNetCore.Dependency;
+using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using WePlatform.Web;
+
+System.AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+var builder = WebApplication.CreateBuilder(args);
+WePlatformWebModule.AppConfiguration = builder.Configuration;
+builder.Host.UseCastleWindsor(IocManager.Instance.IocContainer);
+builder.Services.AddControllersWithViews();
+builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme)
+    .AddCookie(options =>
+    {
+        options.Events.OnRedirectToLogin = context =>
+        {
+            context.Response.StatusCode = 401;
+            return System.Threading.Tasks.Task.CompletedTask;
+        };
+    });
+builder.Services.AddAbpWithoutCreatingServiceProvider<WePlatformWebModule>();
+
+var app = builder.Build();
+app.UseAbp();
+app.UseRouting();
+app.UseAuthentication();
+app.UseAuthorization();
+app.MapControllers();
+app.Run();
+
+public partial class Program
+{
+}
