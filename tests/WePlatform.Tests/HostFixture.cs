@@ -16,15 +16,18 @@ namespace WePlatform.Tests
     /// </summary>
     public class HostFixture : WebApplicationFactory<Program>
     {
-        public const string ConnectionString =
-            "Host=127.0.0.1;Port=5432;Database=weplatform_test;Username=postgres;Password=postgres";
+        /// <summary>The test database; WEPLATFORM_TEST_DB names another, so that test runs can go side by side.</summary>
+        public static readonly string Database = Environment.GetEnvironmentVariable("WEPLATFORM_TEST_DB") ?? "weplatform_test";
+
+        public static readonly string ConnectionString =
+            $"Host=127.0.0.1;Port=5432;Database={Database};Username=postgres;Password=postgres";
 
         public HostFixture()
         {
             NpgsqlConnection.ClearAllPools();
-            using var connection = new NpgsqlConnection(ConnectionString.Replace("weplatform_test", "postgres"));
+            using var connection = new NpgsqlConnection(ConnectionString.Replace(Database, "postgres"));
             connection.Open();
-            using var drop = new NpgsqlCommand("DROP DATABASE IF EXISTS weplatform_test WITH (FORCE)", connection);
+            using var drop = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{Database}\" WITH (FORCE)", connection);
             drop.ExecuteNonQuery();
         }
 
