@@ -25,6 +25,12 @@ builder.Services.AddAbpWithoutCreatingServiceProvider<WePlatformWebModule>();
 
 var app = builder.Build();
 app.UseAbp();
+System.IO.Directory.CreateDirectory(System.AppContext.BaseDirectory + "Download");
+app.UseStaticFiles(new StaticFileOptions
+{
+    FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(System.AppContext.BaseDirectory + "Download"),
+    RequestPath = "/Download"
+});
 app.UseRouting();
 app.UseAuthentication();
 app.UseAuthorization();
