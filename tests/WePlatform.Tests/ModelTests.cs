@@ -37,7 +37,7 @@ namespace WePlatform.Tests
         }
 
         /// <summary>The path every job shares: generated id, Update, the three lookups, both select lists, Delete.</summary>
-        private static async Task Cycle(HttpClient c, string service, int lib, string field, JArray made, bool listed = true)
+        private static async Task Cycle(HttpClient c, string service, int lib, string field, JArray made)
         {
             var id = (string)made[0]["id"];
             Assert.Matches($"^{lib:D3}\\d{{7}}$", id);
@@ -55,11 +55,8 @@ namespace WePlatform.Tests
             Assert.True((bool)list[0]["selected"]);
             var str = (string)await HostFixture.Ok(c, service + "/GetSelectStr");
             Assert.StartsWith("<option value=\"\" selected>", str);
-            if (listed)
-            {
-                Assert.Contains(list, i => (string)i["value"] == id && (string)i["text"] == name);
-                Assert.Contains($"<option value=\"{id}\">{name}</option>", str);
-            }
+            Assert.Contains(list, i => (string)i["value"] == id && (string)i["text"] == name);
+            Assert.Contains($"<option value=\"{id}\">{name}</option>", str);
 
             await HostFixture.Ok(c, service + "/Delete", new { id });
             Assert.Equal(JTokenType.Null, (await HostFixture.Ok(c, service + "/GetDtoById?id=" + id)).Type);
@@ -122,7 +119,7 @@ namespace WePlatform.Tests
             var c = await _host.SignIn();
             var p = Unique();
             var made = await Make(c, "EvalReportTemplate", "name", p, new { name = p + "1", version = "1" }, new { name = p + "2" });
-            await Cycle(c, "EvalReportTemplate", 17, "name", made, listed: false);
+            await Cycle(c, "EvalReportTemplate", 17, "name", made);
         }
 
         [Fact]

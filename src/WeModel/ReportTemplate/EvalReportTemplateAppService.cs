@@ -38,20 +38,20 @@ namespace WePlatform.WeModel.ReportTemplate
         protected override bool KeyIsAuto { get; set; }
 
         /// <summary>
-        /// Returns only the prompt entry with an empty value, preselected. The loaded templates are
-        /// not added to the list.
+        /// The prompt entry with an empty value, preselected, then each template.
         /// </summary>
         [DisableAuditing]
         public override async Task<List<SelectListItem>> GetSelectList()
         {
             List<EvalReportTemplateInfo> listData = await Repository.GetAllListAsync();
             List<SelectListItem> SelectListItems = new List<SelectListItem>() { new SelectListItem() { Text = "请选择...", Value = "", Selected = true } };
+            SelectListItems.AddRange(listData.Select(a => new SelectListItem { Value = a.Id, Text = a.Name }));
 
             return SelectListItems;
         }
 
         /// <summary>
-        /// Returns only the preselected prompt option; the loaded templates are not rendered.
+        /// The preselected prompt option, then each template.
         /// </summary>
         [DisableAuditing]
         public override async Task<string> GetSelectStr()
@@ -59,6 +59,7 @@ namespace WePlatform.WeModel.ReportTemplate
             List<EvalReportTemplateInfo> listData = await Repository.GetAllListAsync();
 
             string options = "<option value=\"\" selected>请选择...</option>";
+            options += string.Concat(listData.Select(a => $"<option value=\"{System.Net.WebUtility.HtmlEncode(a.Id)}\">{System.Net.WebUtility.HtmlEncode(a.Name)}</option>"));
 
             return options;
         }
