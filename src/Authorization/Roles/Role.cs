@@ -22,6 +22,11 @@ namespace WePlatform.Authorization.Roles
 
         public bool IsStatic { get; set; }
 
+        /// <summary>
+        /// 角色类型（RoleType）
+        /// </summary>
+        public int? RoleType { get; set; }
+
         public virtual ICollection<RolePermission> Permissions { get; set; } = new List<RolePermission>();
     }
 

@@ -15,6 +15,8 @@ namespace WePlatform.BaseSystem.Roles.Dto
 
         public bool IsStatic { get; set; }
 
+        public int? RoleType { get; set; }
+
         /// <summary>
         /// 角色下的用户
         /// </summary>
@@ -29,6 +31,8 @@ namespace WePlatform.BaseSystem.Roles.Dto
 
         [StringLength(64)]
         public string DisplayName { get; set; }
+
+        public int? RoleType { get; set; }
     }
 
     [AutoMapTo(typeof(Role))]
@@ -39,5 +43,7 @@ namespace WePlatform.BaseSystem.Roles.Dto
 
         [StringLength(64)]
         public string DisplayName { get; set; }
+
+        public int? RoleType { get; set; }
     }
 }

@@ -112,8 +112,6 @@ namespace WePlatform.BaseSystem.Users.Dto
     {
         public string Name { get; set; }
 
-        public string DisplayName { get; set; }
-
         public bool IsGranted { get; set; }
     }
 }
