@@ -5,6 +5,7 @@ using Microsoft.Extensions.Configuration;
 using WePlatform.Authorization;
 using WePlatform.Authorization.Roles;
 using WePlatform.Authorization.Users;
+using WePlatform.WeLib.Knowledge.Plan;
 
 namespace WePlatform.EntityFrameworkCore
 {
@@ -40,6 +41,13 @@ namespace WePlatform.EntityFrameworkCore
                 db.Users.Add(admin);
                 db.SaveChanges();
                 db.UserRoles.Add(new UserRole { UserId = admin.Id, RoleId = adminRole.Id });
+            }
+
+            // The plan tree's root (ParentNo null, Path its own id): EmergencyPlan/Create needs an existing parent.
+            // Its id has the record-id form with number 0, which AppGuidManager never hands out.
+            if (!db.EmergencyPlans.Any(p => p.ParentNo == null))
+            {
+                db.EmergencyPlans.Add(new EmergencyPlanInfo { Id = "0090000000", Name = "应急预案", Path = "0090000000" });
             }
             db.SaveChanges();
         }
