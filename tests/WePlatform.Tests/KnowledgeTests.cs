@@ -72,6 +72,7 @@ namespace WePlatform.Tests
             await HostFixture.Ok(client, "Knowledge/Create", new { name, plans = new[] { "P1", "", "P2" } });
             var entry = await ByName(client, "Knowledge", name);
             Assert.Equal(new[] { "P1", "P2" }, entry["plans"].Values<string>().OrderBy(p => p));
+            Assert.Contains($">{name}</option>", (string)await HostFixture.Ok(client, "Knowledge/GetSelectStr"));
 
             await HostFixture.Ok(client, "Knowledge/Update", new { id = entry["id"], name, plans = new[] { "P2", "P3" } });
             var read = await HostFixture.Ok(client, "Knowledge/GetDtoById?id=" + entry["id"]);
@@ -96,6 +97,7 @@ namespace WePlatform.Tests
 
             Assert.False((await HostFixture.Call(client, "EmergencyPlan/Create", new { parentNo = "nope", name = "x" })).Value<bool>("success"));
             Assert.False((await HostFixture.Call(client, "EmergencyPlan/Delete", new { id = parent })).Value<bool>("success"));
+            Assert.Contains(await HostFixture.Ok(client, "EmergencyPlan/GetSelectList"), i => (string)i["value"] == parent);
             await HostFixture.Ok(client, "EmergencyPlan/Delete", new { id = child });
             await HostFixture.Ok(client, "EmergencyPlan/Delete", new { id = parent });
             Assert.DoesNotContain(await HostFixture.Ok(client, "EmergencyPlan/GetChildPlan", new { id = Root }), n => (string)n["id"] == parent);
@@ -150,6 +152,7 @@ namespace WePlatform.Tests
             await HostFixture.Ok(client, "Supply/Create", new { name, type = 1, quantity = 12.345m });
             await HostFixture.Ok(client, "Supply/Create", new { name = Unique("水泵"), quantity = 3m });
             var supply = await ByName(client, "Supply", name);
+            Assert.Contains($"<option value=\"{supply["id"]}\">{name}</option>", (string)await HostFixture.Ok(client, "Supply/GetSelectStr"));
             Assert.Equal(12.345m, (decimal)supply["quantity"]);
 
             await HostFixture.Ok(client, "Supply/Update", new { id = supply["id"], name, quantity = 0.5m });

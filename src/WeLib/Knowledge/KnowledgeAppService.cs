@@ -57,6 +57,7 @@ namespace WePlatform.WeLib.Knowledge
             var list = new List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem> { new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem() { Text = "请选择...", Value = "", Selected = true } };
             foreach (var item in data)
             {
+                list.Add(new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem { Value = item.Id, Text = item.Name });
             }
             return list;
         }
@@ -68,6 +69,7 @@ namespace WePlatform.WeLib.Knowledge
             var sb = "<option value=\"\" selected>请选择...</option>";
             foreach (var item in data)
             {
+                sb += $"<option value=\"{System.Net.WebUtility.HtmlEncode(item.Id)}\">{System.Net.WebUtility.HtmlEncode(item.Name)}</option>";
             }
             return sb;
         }

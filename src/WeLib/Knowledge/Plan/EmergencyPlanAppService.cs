@@ -37,9 +37,8 @@ namespace WePlatform.WeLib.Knowledge.Plan
         public override async Task<List<SelectListItem>> GetSelectList()
         {
             var plans = await Repository.GetAllListAsync();
-            // The list holds only the placeholder item. The plans that were loaded are not added
-            // to it.
             var selects = new List<SelectListItem> { new SelectListItem { Text = "请选择...", Value = "", Selected = true } };
+            selects.AddRange(plans.Select(a => new SelectListItem { Value = a.Id, Text = a.Name }));
             return selects;
         }
 
@@ -48,6 +47,7 @@ namespace WePlatform.WeLib.Knowledge.Plan
         {
             var plans = await Repository.GetAllListAsync();
             var str = "<option value=\"\" selected>请选择...</option>";
+            str += string.Concat(plans.Select(a => $"<option value=\"{System.Net.WebUtility.HtmlEncode(a.Id)}\">{System.Net.WebUtility.HtmlEncode(a.Name)}</option>"));
             return str;
         }
 

@@ -40,10 +40,9 @@ namespace WePlatform.WeLib.Knowledge.Resource
             List<SelectListItem> objs = new List<SelectListItem>() {
                 new SelectListItem() { Text="请选择...", Value="", Selected=true }
             };
-            // This loop adds nothing, so the list always holds just the one "please choose" entry
-            // however many records are loaded.
             foreach (EmergencyResourceInfo com in coms)
             {
+                objs.Add(new SelectListItem { Value = com.Id, Text = com.Name });
             }
             return objs;
         }
@@ -53,10 +52,9 @@ namespace WePlatform.WeLib.Knowledge.Resource
         {
              List<EmergencyResourceInfo> coms = await Repository.GetAllListAsync();
             string opt = "<option value=\"\" selected>请选择...</option>";
-            // This loop adds nothing, so the result is always the single selected empty option,
-            // even when records exist.
             foreach (EmergencyResourceInfo com in coms)
             {
+                opt += $"<option value=\"{System.Net.WebUtility.HtmlEncode(com.Id)}\">{System.Net.WebUtility.HtmlEncode(com.Name)}</option>";
             }
             return opt;
         }
