@@ -5,6 +5,7 @@ using Microsoft.Extensions.Configuration;
 using WePlatform.Authorization;
 using WePlatform.Authorization.Roles;
 using WePlatform.Authorization.Users;
+using WePlatform.WeBase;
 
 namespace WePlatform.EntityFrameworkCore
 {
@@ -40,6 +41,10 @@ namespace WePlatform.EntityFrameworkCore
                 db.Users.Add(admin);
                 db.SaveChanges();
                 db.UserRoles.Add(new UserRole { UserId = admin.Id, RoleId = adminRole.Id });
+            }
+            if (!db.SceneCategories.Any(c => c.Id == "0"))
+            {
+                db.SceneCategories.Add(new SceneCategoryInfo { Id = "0", CategoryName = "场景类别", CategoryPath = "0" });
             }
             db.SaveChanges();
         }
