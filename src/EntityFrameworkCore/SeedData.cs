@@ -5,13 +5,14 @@ using Microsoft.Extensions.Configuration;
 using WePlatform.Authorization;
 using WePlatform.Authorization.Roles;
 using WePlatform.Authorization.Users;
+using WePlatform.WeBase;
 using WePlatform.WeLib.Knowledge.Plan;
 
 namespace WePlatform.EntityFrameworkCore
 {
     /// <summary>
     /// Makes the schema from the model and seeds what the program needs to start: the admin role holding
-    /// every permission, and the admin user in it.
+    /// every permission, the admin user in it, and the roots of the plan and scene-category trees.
     /// </summary>
     public static class SeedData
     {
@@ -48,6 +49,11 @@ namespace WePlatform.EntityFrameworkCore
             if (!db.EmergencyPlans.Any(p => p.ParentNo == null))
             {
                 db.EmergencyPlans.Add(new EmergencyPlanInfo { Id = "0090000000", Name = "应急预案", Path = "0090000000" });
+            }
+            // The scene-category tree's root (ParentNo null, CategoryPath its own id): SceneCategory/Create needs a parent.
+            if (!db.SceneCategories.Any(c => c.Id == "0"))
+            {
+                db.SceneCategories.Add(new SceneCategoryInfo { Id = "0", CategoryName = "场景类别", CategoryPath = "0" });
             }
             db.SaveChanges();
         }
