@@ -5,6 +5,9 @@ using Microsoft.Extensions.Configuration;
 using WePlatform.Authorization;
 using WePlatform.Authorization.Roles;
 using WePlatform.Authorization.Users;
+using WePlatform.WeBase;
+using WePlatform.WeModel.Eval;
+using WePlatform.WeModel.Model;
 
 namespace WePlatform.EntityFrameworkCore
 {
@@ -41,6 +44,14 @@ namespace WePlatform.EntityFrameworkCore
                 db.SaveChanges();
                 db.UserRoles.Add(new UserRole { UserId = admin.Id, RoleId = adminRole.Id });
             }
+
+            // the fixed numbers of IwbConsts (drills exported by the sandbox system)
+            if (!db.SceneCategories.Any(a => a.Id == IwbConsts.SjShaPanCategoryNo))
+                db.SceneCategories.Add(new SceneCategoryInfo { Id = IwbConsts.SjShaPanCategoryNo, CategoryName = "沙盘演练", CategoryPath = IwbConsts.SjShaPanCategoryNo });
+            if (!db.EngineModels.Any(a => a.Id == IwbConsts.NonEvolutionEngineModelNo))
+                db.EngineModels.Add(new EngineModelInfo { Id = IwbConsts.NonEvolutionEngineModelNo, ModelName = "非演化推演模型" });
+            if (!db.EvalModels.Any(a => a.Id == IwbConsts.EvalModelNo))
+                db.EvalModels.Add(new EvalModelInfo { Id = IwbConsts.EvalModelNo, ModelName = "默认评估模型" });
             db.SaveChanges();
         }
     }
