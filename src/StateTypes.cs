@@ -26,6 +26,9 @@ namespace WePlatform
     /// </summary>
     public enum PackageStateType
     {
+        /// <summary>编辑中</summary>
+        InEdit = 1,
+
         /// <summary>由推演结果导入更新</summary>
         WeUpdateState = 3
     }
