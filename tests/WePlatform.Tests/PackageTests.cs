@@ -48,6 +48,30 @@ namespace WePlatform.Tests
         }
 
         [Fact]
+        public async Task Export_then_QueryByNo_returns_the_same_questions_and_scores_and_export_again_updates_them()
+        {
+            var c = await _host.SignIn();
+            var no = await Export(c, null, _u + "演练",
+                new { question = _u + "问一", section = "报警", correctAnswer = _u + "答一", standardTotalScore = 10 },
+                new { question = _u + "问二", section = "疏散", standardTotalScore = 2.5 });
+
+            var back = await HostFixture.Ok(c, "SjPackage/QueryByNo?no=" + no);
+            var scenes = back["sceneList"];
+            Assert.Equal(_u + "演练", (string)back["title"]);
+            Assert.Equal(new[] { _u + "问一", _u + "问二" }, scenes.Select(s => (string)s["question"]));
+            Assert.Equal(new[] { _u + "答一", _u + "问二" }, scenes.Select(s => (string)s["correctAnswer"]));
+            Assert.Equal(new[] { 10m, 2.5m }, scenes.Select(s => (decimal)s["standardTotalScore"]));
+
+            var sceneNo = (string)scenes[0]["sceneNo"];
+            Assert.Equal(no, await Export(c, no, _u + "演练二",
+                new { sceneNo, question = _u + "问一", section = "报警", correctAnswer = _u + "答一改", standardTotalScore = 12 }));
+            var again = await HostFixture.Ok(c, "SjPackage/Query", new { id = no });
+            Assert.Equal(_u + "演练二", (string)again["title"]);
+            var scene = again["sceneList"].Single();
+            Assert.Equal((sceneNo, _u + "答一改", 12m), ((string)scene["sceneNo"], (string)scene["correctAnswer"], (decimal)scene["standardTotalScore"]));
+        }
+
+        [Fact]
         public async Task Packages_are_created_in_edit_listed_with_their_engine_model_copied_updated_and_deleted()
         {
             var c = await _host.SignIn();

@@ -312,6 +312,7 @@ namespace WePlatform.DataCenter.SjPackage
                     sf.FlowName = "题库_沙盘演练（" + input.Title + "）";
                     sf.ContentInfo = GetFlowContentInfo(flow);
                     await FlowRepository.UpdateAsync(sf);
+                    pk.Children = new List<SceneFlowModel> { flow };
                 }
                 return pModel;
             }
