@@ -7,6 +7,8 @@ using WePlatform.Authorization.Roles;
 using WePlatform.Authorization.Users;
 using WePlatform.WeBase;
 using WePlatform.WeLib.Knowledge.Plan;
+using WePlatform.WeModel.Eval;
+using WePlatform.WeModel.Model;
 
 namespace WePlatform.EntityFrameworkCore
 {
@@ -55,6 +57,13 @@ namespace WePlatform.EntityFrameworkCore
             {
                 db.SceneCategories.Add(new SceneCategoryInfo { Id = "0", CategoryName = "场景类别", CategoryPath = "0" });
             }
+            // the fixed numbers of IwbConsts (drills exported by the sandbox system)
+            if (!db.SceneCategories.Any(a => a.Id == IwbConsts.SjShaPanCategoryNo))
+                db.SceneCategories.Add(new SceneCategoryInfo { Id = IwbConsts.SjShaPanCategoryNo, ParentNo = "0", CategoryName = "沙盘演练", CategoryPath = "0," + IwbConsts.SjShaPanCategoryNo });
+            if (!db.EngineModels.Any(a => a.Id == IwbConsts.NonEvolutionEngineModelNo))
+                db.EngineModels.Add(new EngineModelInfo { Id = IwbConsts.NonEvolutionEngineModelNo, ModelName = "非演化推演模型" });
+            if (!db.EvalModels.Any(a => a.Id == IwbConsts.EvalModelNo))
+                db.EvalModels.Add(new EvalModelInfo { Id = IwbConsts.EvalModelNo, ModelName = "默认评估模型" });
             db.SaveChanges();
         }
     }
