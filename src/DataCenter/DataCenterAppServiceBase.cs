@@ -1,5 +1,6 @@
 using Abp.Runtime.Caching;
 using Abp.UI;
+using Abp.Web.Models;
 using IwbZero.AppServiceBase;
 using WePlatform.CommonManager.AppGuids;
 using WePlatform.CommonManager.Notifications;
@@ -7,6 +8,9 @@ using WePlatform.CommonManager.States;
 
 namespace WePlatform.DataCenter
 {
+    // The data-centre interfaces say DontWrapResult, which ABP on ASP.NET Core reads from the class only; errors stay
+    // wrapped so that a refusal keeps its message.
+    [DontWrapResult(WrapOnError = true)]
     public abstract class DataCenterAppServiceBase : CalrivexZeroAppServiceBase
     {
         /// <summary>

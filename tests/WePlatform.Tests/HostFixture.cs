@@ -56,6 +56,15 @@ namespace WePlatform.Tests
             return string.IsNullOrEmpty(text) ? new JObject() : JObject.Parse(text);
         }
 
+        /// <summary>Posts to a data-centre method, whose answers come unwrapped (DontWrapResult), and returns the answer.</summary>
+        public static async Task<JToken> Raw(HttpClient client, string serviceMethod, object body = null)
+        {
+            var response = await client.PostAsync("/api/services/app/" + serviceMethod, Json(body ?? new { }));
+            Assert.True(response.IsSuccessStatusCode, serviceMethod + ": " + response.StatusCode);
+            var text = await response.Content.ReadAsStringAsync();
+            return response.Content.Headers.ContentType?.MediaType == "application/json" ? JToken.Parse(text) : new JValue(text);
+        }
+
         /// <summary>Like <see cref="Call"/>, but fails the test unless the call succeeded; returns its result.</summary>
         public static async Task<JToken> Ok(HttpClient client, string serviceMethod, object body = null)
         {

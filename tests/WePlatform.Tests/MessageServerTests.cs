@@ -46,7 +46,7 @@ namespace WePlatform.Tests
             return (bool)await select.ExecuteScalarAsync();
         }
 
-        /// <summary>GetClient answers unwrapped (DontWrapResult): the client DTO, or a server error with the refusal.</summary>
+        /// <summary>GetClient answers unwrapped (DontWrapResult): the client DTO, or a wrapped server error with the refusal.</summary>
         private async Task<(HttpStatusCode Status, string Body)> GetClient(string appId)
         {
             var response = await _host.CreateClient().PostAsync("/api/services/app/MessageServer/GetClient?appId=" + appId, null);

@@ -28,7 +28,7 @@ namespace WePlatform.Tests
 
         /// <summary>A drill exported by the sandbox system; returns its package number.</summary>
         private async Task<string> Export(HttpClient c, string packageNo, string title, params object[] scenes) =>
-            (string)await HostFixture.Ok(c, "SjPackage/Export", new { packageNo, title, initFaultInfo = "泄漏", sceneList = scenes });
+            (string)await HostFixture.Raw(c, "SjPackage/Export", new { packageNo, title, initFaultInfo = "泄漏", sceneList = scenes });
 
         /// <summary>A package in edit whose one block holds one flow showing the given scenes.</summary>
         private async Task<string> Package(HttpClient c, string name, params string[] sceneNos)
@@ -55,7 +55,7 @@ namespace WePlatform.Tests
                 new { question = _u + "问一", section = "报警", correctAnswer = _u + "答一", standardTotalScore = 10 },
                 new { question = _u + "问二", section = "疏散", standardTotalScore = 2.5 });
 
-            var back = await HostFixture.Ok(c, "SjPackage/QueryByNo?no=" + no);
+            var back = await HostFixture.Raw(c, "SjPackage/QueryByNo?no=" + no);
             var scenes = back["sceneList"];
             Assert.Equal(_u + "演练", (string)back["title"]);
             Assert.Equal(new[] { _u + "问一", _u + "问二" }, scenes.Select(s => (string)s["question"]));
@@ -65,7 +65,7 @@ namespace WePlatform.Tests
             var sceneNo = (string)scenes[0]["sceneNo"];
             Assert.Equal(no, await Export(c, no, _u + "演练二",
                 new { sceneNo, question = _u + "问一", section = "报警", correctAnswer = _u + "答一改", standardTotalScore = 12 }));
-            var again = await HostFixture.Ok(c, "SjPackage/Query", new { id = no });
+            var again = await HostFixture.Raw(c, "SjPackage/Query", new { id = no });
             Assert.Equal(_u + "演练二", (string)again["title"]);
             var scene = again["sceneList"].Single();
             Assert.Equal((sceneNo, _u + "答一改", 12m), ((string)scene["sceneNo"], (string)scene["correctAnswer"], (decimal)scene["standardTotalScore"]));
@@ -97,7 +97,7 @@ namespace WePlatform.Tests
             var drill = await Export(c, null, _u + "题库",
                 new { question = _u + "题一", correctAnswer = _u + "答一", standardTotalScore = 4 },
                 new { question = _u + "题二", correctAnswer = _u + "答二", standardTotalScore = 6 });
-            var sceneNos = (await HostFixture.Ok(c, "SjPackage/QueryByNo?no=" + drill))["sceneList"].Select(s => (string)s["sceneNo"]).ToArray();
+            var sceneNos = (await HostFixture.Raw(c, "SjPackage/QueryByNo?no=" + drill))["sceneList"].Select(s => (string)s["sceneNo"]).ToArray();
             using (var db = new NpgsqlConnection(HostFixture.ConnectionString))
             {
                 db.Open();
@@ -116,13 +116,13 @@ namespace WePlatform.Tests
             Assert.Contains("已固化", (string)(await HostFixture.Call(c, "Package/Update", new { id, packageName = "x" }))["error"]["message"]);
 
             var engine = _host.CreateClient();
-            var listed = (await HostFixture.Ok(engine, "WePackage/GetPackageInfos")).Select(p => (string)p["id"]).ToList();
+            var listed = (await HostFixture.Raw(engine, "WePackage/GetPackageInfos")).Select(p => (string)p["id"]).ToList();
             Assert.Contains(id, listed);
             Assert.DoesNotContain(source, listed);
-            var info = await HostFixture.Ok(engine, "WePackage/GetPackageInfo?no=" + id);
+            var info = await HostFixture.Raw(engine, "WePackage/GetPackageInfo?no=" + id);
             Assert.Equal(("非演化推演模型", "R" + _u), ((string)info["engineModelName"], (string)info["allRoles"].Single()["roleName"]));
-            Assert.Contains(sceneNos[1], (string)(await HostFixture.Ok(engine, "WePackage/GetPackageXml?no=" + id))["sceneXml"]);
-            var detail = await HostFixture.Ok(engine, "WePackage/GetPackageDetail?no=" + id);
+            Assert.Contains(sceneNos[1], (string)(await HostFixture.Raw(engine, "WePackage/GetPackageXml?no=" + id))["sceneXml"]);
+            var detail = await HostFixture.Raw(engine, "WePackage/GetPackageDetail?no=" + id);
             Assert.Equal(sceneNos, detail["scenes"].Select(s => (string)s["id"]));
             Assert.Equal(new[] { 4m, 6m }, detail["behaviors"].Select(b => (decimal)b["weights"]));
             Assert.Equal("R" + _u, (string)detail["allRoleNames"]);

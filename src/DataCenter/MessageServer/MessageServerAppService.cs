@@ -3,7 +3,6 @@ using Abp.Configuration;
 using Abp.Domain.Repositories;
 using Abp.Runtime.Caching;
 using Abp.UI;
-using Abp.Web.Models;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -18,7 +17,6 @@ using IwbZero.ToolCommon.StringModel;
 namespace WePlatform.DataCenter.MessageServer
 {
     [DisableAuditing]
-    [DontWrapResult]
     public class MessageServerAppService : DataCenterAppServiceBase, IMessageServerAppService
     {
         public MessageServerAppService(
