@@ -61,7 +61,7 @@ namespace WePlatform.EntityFrameworkCore
             if (!db.SceneCategories.Any(a => a.Id == IwbConsts.SjShaPanCategoryNo))
                 db.SceneCategories.Add(new SceneCategoryInfo { Id = IwbConsts.SjShaPanCategoryNo, ParentNo = "0", CategoryName = "沙盘演练", CategoryPath = "0," + IwbConsts.SjShaPanCategoryNo });
             if (!db.EngineModels.Any(a => a.Id == IwbConsts.NonEvolutionEngineModelNo))
-                db.EngineModels.Add(new EngineModelInfo { Id = IwbConsts.NonEvolutionEngineModelNo, ModelName = "非演化推演模型" });
+                db.EngineModels.Add(new EngineModelInfo { Id = IwbConsts.NonEvolutionEngineModelNo, ModelName = "非演化推演模型", ModelType = (int)EngineModelType.NonEvolution });
             if (!db.EvalModels.Any(a => a.Id == IwbConsts.EvalModelNo))
                 db.EvalModels.Add(new EvalModelInfo { Id = IwbConsts.EvalModelNo, ModelName = "默认评估模型" });
             db.SaveChanges();
