@@ -54,6 +54,9 @@ namespace WePlatform
         EvalTarget = 16,
 
         /// <summary>评估报告模板</summary>
-        EvalReportTemplate = 17
+        EvalReportTemplate = 17,
+
+        /// <summary>环境资源</summary>
+        EnvironResource = 18
     }
 }
