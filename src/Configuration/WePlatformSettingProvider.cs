@@ -16,7 +16,9 @@ namespace WePlatform.Configuration
                     scopes: SettingScopes.Application | SettingScopes.Tenant | SettingScopes.User, isVisibleToClients: true),
                 new SettingDefinition("MqttServiceIp", "127.0.0.1"),
                 new SettingDefinition("MqttServicePort", "1883"),
-                new SettingDefinition("HttpMqttServicePort", "5081")
+                new SettingDefinition("HttpMqttServicePort", "5081"),
+                new SettingDefinition("LoginImage", ""),
+                new SettingDefinition("HomeImage", "")
             };
         }
     }
