@@ -9,7 +9,6 @@ using Abp.Domain.Entities;
 using Abp.Domain.Repositories;
 using Abp.Linq;
 using IwbZero.AppServiceBase;
-using IwbZero.ToolCommon.Lambda;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using WePlatform.CommonManager.AppGuids;
 using WePlatform.CommonManager.AttachFiles;
@@ -163,35 +162,7 @@ namespace WePlatform
         /// <summary>Applies the request's key word and each search condition, all of which must hold.</summary>
         protected virtual IQueryable<TEntity> ApplyFilter(IQueryable<TEntity> query, TGetAllInput input)
         {
-            if (!(input is ICalrivexPagedRequest request))
-            {
-                return query;
-            }
-            var conditions = new List<LambdaObject>();
-            if (!string.IsNullOrEmpty(request.KeyWords))
-            {
-                conditions.Add(new LambdaObject
-                {
-                    FieldType = (LambdaFieldType)request.FieldType,
-                    FieldName = request.KeyField,
-                    FieldValue = request.KeyWords,
-                    ExpType = (LambdaExpType)request.ExpType
-                });
-            }
-            foreach (var item in request.SearchList ?? new List<MultiSearchDto>())
-            {
-                if (!string.IsNullOrEmpty(item.KeyWords))
-                {
-                    conditions.Add(new LambdaObject
-                    {
-                        FieldType = (LambdaFieldType)item.FieldType,
-                        FieldName = item.KeyField,
-                        FieldValue = item.KeyWords,
-                        ExpType = (LambdaExpType)item.ExpType
-                    });
-                }
-            }
-            var exp = LambdaHelper.GetExp<TEntity>(conditions);
+            var exp = input is ICalrivexPagedRequest request ? PagedRequestFilter.Of<TEntity>(request) : null;
             return exp == null ? query : query.Where(exp);
         }
 

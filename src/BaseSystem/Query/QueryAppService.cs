@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Net;
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
@@ -10,7 +9,6 @@ using Abp.Auditing;
 using Abp.Authorization;
 using Abp.Domain.Repositories;
 using IwbZero.AppServiceBase;
-using IwbZero.ToolCommon.Lambda;
 using IwbZero.ToolCommon.StringModel;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.EntityFrameworkCore;
@@ -55,8 +53,7 @@ namespace WePlatform.BaseSystem.Query
             IEvalTargetAppService evalTargetApp, IRepository<SceneCategoryInfo, string> categoryRepository,
             IRepository<RoleRelateCategoryInfo> roleCategoryRepository, IRepository<BehaviorInfo, string> behaviorRepository,
             IRepository<SceneInfo, string> sceneRepository, IRepository<SceneFlowInfo, string> flowRepository,
-            IRepository<EmergencyPlanInfo, string> planRepository, IRepository<EnvironResourceInfo, string> environRepository,
-            IRepository<User, long> userRepository)
+            IRepository<EmergencyPlanInfo, string> planRepository, IRepository<EnvironResourceInfo, string> environRepository)
         {
             CategoryApp = categoryApp;
             RoleApp = roleApp;
@@ -77,7 +74,6 @@ namespace WePlatform.BaseSystem.Query
             FlowRepository = flowRepository;
             PlanRepository = planRepository;
             EnvironRepository = environRepository;
-            UserRepository = userRepository;
         }
 
         protected ISceneCategoryAppService CategoryApp { get; }
@@ -218,22 +214,7 @@ namespace WePlatform.BaseSystem.Query
         public async Task<PagedResultDto<UserDto>> QueryUsers(IwbPagedRequestDto input)
         {
             var query = UserRepository.GetAll();
-            var conditions = new List<LambdaObject>();
-            if (!string.IsNullOrEmpty(input.KeyWords))
-            {
-                conditions.Add(new LambdaObject
-                {
-                    FieldType = (LambdaFieldType)input.FieldType, FieldName = input.KeyField,
-                    FieldValue = input.KeyWords, ExpType = (LambdaExpType)input.ExpType
-                });
-            }
-            conditions.AddRange((input.SearchList ?? new List<MultiSearchDto>()).Where(a => !string.IsNullOrEmpty(a.KeyWords))
-                .Select(a => new LambdaObject
-                {
-                    FieldType = (LambdaFieldType)a.FieldType, FieldName = a.KeyField,
-                    FieldValue = a.KeyWords, ExpType = (LambdaExpType)a.ExpType
-                }));
-            Expression<Func<User, bool>> exp = LambdaHelper.GetExp<User>(conditions);
+            var exp = PagedRequestFilter.Of<User>(input);
             query = exp == null ? query : query.Where(exp);
             var count = await query.CountAsync();
             var users = await query.OrderByDescending(a => a.Id).Skip(input.SkipCount).Take(input.MaxResultCount).ToListAsync();

@@ -9,7 +9,6 @@ using Abp.Domain.Repositories;
 using Abp.Runtime.Caching;
 using IwbZero.AppServiceBase;
 using IwbZero.Auditing;
-using IwbZero.ToolCommon.Lambda;
 using IwbZero.ToolCommon.StringModel;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.EntityFrameworkCore;
@@ -183,24 +182,13 @@ namespace WePlatform.WeLib.Package
             var query = Packages();
             if (input == null)
                 return query;
-            var lamList = new List<LambdaObject>();
-            if (!string.IsNullOrEmpty(input.KeyWords))
+            //场景类别按类别路径比对（含下级类别）。
+            bool IsCategory(MultiSearchDto search) => search.KeyField?.ToLower() == "sceneCategory".ToLower();
+            foreach (var search in (input.SearchList ?? new List<MultiSearchDto>()).Where(s => !string.IsNullOrEmpty(s.KeyWords) && IsCategory(s)))
             {
-                lamList.Add(new LambdaObject { FieldType = (LambdaFieldType)input.FieldType, FieldName = input.KeyField, FieldValue = input.KeyWords, ExpType = (LambdaExpType)input.ExpType });
+                query = query.Where(a => a.SceneCategoryInfo.CategoryPath.Contains(search.KeyWords));
             }
-            foreach (var search in input.SearchList ?? new List<MultiSearchDto>())
-            {
-                if (string.IsNullOrEmpty(search.KeyWords))
-                    continue;
-                //场景类别按类别路径比对（含下级类别）。
-                if (search.KeyField?.ToLower() == "sceneCategory".ToLower())
-                {
-                    query = query.Where(a => a.SceneCategoryInfo.CategoryPath.Contains(search.KeyWords));
-                    continue;
-                }
-                lamList.Add(new LambdaObject { FieldType = (LambdaFieldType)search.FieldType, FieldName = search.KeyField, FieldValue = search.KeyWords, ExpType = (LambdaExpType)search.ExpType });
-            }
-            var exp = lamList.GetExp<PackageInfo>();
+            var exp = PagedRequestFilter.Of<PackageInfo>(input, IsCategory);
             return exp != null ? query.Where(exp) : query;
         }
 
