@@ -36,6 +36,9 @@ namespace WePlatform.Tests
             builder.UseSetting("ConnectionStrings:Default", ConnectionString);
         }
 
+        /// <summary>The name with a random ending, so that each test's records are its own.</summary>
+        public static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
+
         /// <summary>A client signed in through the real sign-in endpoint.</summary>
         public async Task<HttpClient> SignIn(string userName = "admin", string password = "123qwe")
         {

@@ -19,8 +19,6 @@ namespace WePlatform.Tests
             _host = host;
         }
 
-        private static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
-
         /// <summary>The one row of a GetAll whose Name equals <paramref name="name"/>.</summary>
         private static async Task<JToken> ByName(HttpClient client, string service, string name)
         {
@@ -43,7 +41,7 @@ namespace WePlatform.Tests
         public async Task Guides_are_created_filtered_listed_updated_and_deleted()
         {
             var client = await _host.SignIn();
-            string a = Unique("引导A"), b = Unique("引导B");
+            string a = HostFixture.Unique("引导A"), b = HostFixture.Unique("引导B");
             await HostFixture.Ok(client, "Prompt/Create", new { name = a, description = "d", guideType = 1 });
             await HostFixture.Ok(client, "Prompt/Create", new { name = b, description = "d", guideType = 2 });
 
@@ -68,7 +66,7 @@ namespace WePlatform.Tests
         public async Task Knowledge_plan_links_are_diffed_on_update_and_read_back()
         {
             var client = await _host.SignIn();
-            var name = Unique("知识");
+            var name = HostFixture.Unique("知识");
             await HostFixture.Ok(client, "Knowledge/Create", new { name, plans = new[] { "P1", "", "P2" } });
             var entry = await ByName(client, "Knowledge", name);
             Assert.Equal(new[] { "P1", "P2" }, entry["plans"].Values<string>().OrderBy(p => p));
@@ -89,8 +87,8 @@ namespace WePlatform.Tests
             var top = await HostFixture.Ok(client, "EmergencyPlan/GetChildPlan", new { id = "#" });
             Assert.Contains(top, n => (string)n["id"] == Root);
 
-            var parent = await NewPlan(client, Root, Unique("火灾"));
-            var child = await NewPlan(client, parent, Unique("厂房"));
+            var parent = await NewPlan(client, Root, HostFixture.Unique("火灾"));
+            var child = await NewPlan(client, parent, HostFixture.Unique("厂房"));
             Assert.Equal($"{Root},{parent},{child}", (string)(await HostFixture.Ok(client, "EmergencyPlan/GetDtoById?id=" + child))["path"]);
             var level = await HostFixture.Ok(client, "EmergencyPlan/GetChildPlan", new { id = Root });
             Assert.True((bool)level.Single(n => (string)n["id"] == parent)["children"]);
@@ -107,7 +105,7 @@ namespace WePlatform.Tests
         public async Task Plan_content_versions_step_and_only_one_is_in_use()
         {
             var client = await _host.SignIn();
-            var plan = await NewPlan(client, Root, Unique("版本"));
+            var plan = await NewPlan(client, Root, HostFixture.Unique("版本"));
             foreach (var big in new bool?[] { null, false, true })
             {
                 await HostFixture.Ok(client, "EmergencyPlan/UpdatePlanContent", new { planNo = plan, keyWord = "k", planContent = "c", bigVersion = big });
@@ -130,8 +128,8 @@ namespace WePlatform.Tests
         public async Task Plan_content_keywords_match_at_list_boundaries_under_the_plan_path()
         {
             var client = await _host.SignIn();
-            var parent = await NewPlan(client, Root, Unique("关键词"));
-            var child = await NewPlan(client, parent, Unique("子"));
+            var parent = await NewPlan(client, Root, HostFixture.Unique("关键词"));
+            var child = await NewPlan(client, parent, HostFixture.Unique("子"));
             await HostFixture.Ok(client, "EmergencyPlan/UpdatePlanContent", new { planNo = parent, keyWord = "flood，fire", planContent = "a" });
             await HostFixture.Ok(client, "EmergencyPlan/UpdatePlanContent", new { planNo = child, keyWord = "fires,smoke", planContent = "b" });
 
@@ -148,9 +146,9 @@ namespace WePlatform.Tests
         public async Task Supplies_keep_a_decimal_quantity_through_create_update_and_list()
         {
             var client = await _host.SignIn();
-            var name = Unique("沙袋");
+            var name = HostFixture.Unique("沙袋");
             await HostFixture.Ok(client, "Supply/Create", new { name, type = 1, quantity = 12.345m });
-            await HostFixture.Ok(client, "Supply/Create", new { name = Unique("水泵"), quantity = 3m });
+            await HostFixture.Ok(client, "Supply/Create", new { name = HostFixture.Unique("水泵"), quantity = 3m });
             var supply = await ByName(client, "Supply", name);
             Assert.Contains($"<option value=\"{supply["id"]}\">{name}</option>", (string)await HostFixture.Ok(client, "Supply/GetSelectStr"));
             Assert.Equal(12.345m, (decimal)supply["quantity"]);

@@ -17,8 +17,6 @@ namespace WePlatform.Tests
 
         public LibraryTests(HostFixture host) => _host = host;
 
-        private static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
-
         /// <summary>The ids of the texts in a service's select list.</summary>
         private static async Task<string[]> Ids(HttpClient client, string service, params string[] texts)
         {

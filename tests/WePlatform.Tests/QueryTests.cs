@@ -18,8 +18,6 @@ namespace WePlatform.Tests
             _host = host;
         }
 
-        private static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
-
         /// <summary>The value of the item with this text in a select list.</summary>
         private static async Task<string> Value(HttpClient client, string method, string text) =>
             (string)(await Ok(client, method)).Single(i => (string)i["text"] == text)["value"];

@@ -21,8 +21,6 @@ namespace WePlatform.Tests
             _host = host;
         }
 
-        private static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
-
         private async Task<long> NewUser(HttpClient admin, string userName, string password)
         {
             await HostFixture.Ok(admin, "Users/Create", new { userName, name = userName, password });
@@ -47,7 +45,7 @@ namespace WePlatform.Tests
         public async Task Users_are_kept_with_a_hashed_password_that_is_never_returned()
         {
             var admin = await _host.SignIn();
-            var name = Unique("u");
+            var name = HostFixture.Unique("u");
             var id = await NewUser(admin, name, "pw1");
 
             var all = await HostFixture.Ok(admin, "Users/GetAll", new { maxResultCount = 1000 });
@@ -75,9 +73,9 @@ namespace WePlatform.Tests
         public async Task Roles_hold_permissions_and_users_until_deleted()
         {
             var admin = await _host.SignIn();
-            var role = Unique("r");
+            var role = HostFixture.Unique("r");
             var roleId = await NewRole(admin, role, "Pages.SystemMg.RoleMg.Query");
-            var userId = await NewUser(admin, Unique("u"), "pw");
+            var userId = await NewUser(admin, HostFixture.Unique("u"), "pw");
             await HostFixture.Ok(admin, "Users/Auth", new { id = userId, names = new[] { role } });
 
             var permissions = (await HostFixture.Ok(admin, "Roles/GetPermissions?roleId=" + roleId))["permissions"];
@@ -103,7 +101,7 @@ namespace WePlatform.Tests
         public async Task Change_password_refuses_a_wrong_old_password()
         {
             var admin = await _host.SignIn();
-            var name = Unique("u");
+            var name = HostFixture.Unique("u");
             await NewUser(admin, name, "old");
             var user = await _host.SignIn(name, "old");
 
@@ -119,7 +117,7 @@ namespace WePlatform.Tests
         public async Task Reset_lock_and_reset_password_let_the_user_sign_in_again()
         {
             var admin = await _host.SignIn();
-            var name = Unique("u");
+            var name = HostFixture.Unique("u");
             var id = await NewUser(admin, name, "pw");
             await HostFixture.Ok(admin, "Users/Update", new { id, userName = name, isActive = false });
             Assert.False(await CanSignIn(name, "pw"));
@@ -136,9 +134,9 @@ namespace WePlatform.Tests
         public async Task Granted_permission_is_checked_and_revoking_it_refuses()
         {
             var admin = await _host.SignIn();
-            var role = Unique("r");
+            var role = HostFixture.Unique("r");
             var roleId = await NewRole(admin, role, "Pages.SystemMg.RoleMg.Query");
-            var name = Unique("u");
+            var name = HostFixture.Unique("u");
             var userId = await NewUser(admin, name, "pw");
             var user = await _host.SignIn(name, "pw");
             Assert.True(await Refused(user, "Roles/GetAll"));
