@@ -312,7 +312,7 @@ namespace WePlatform.WeLib.Package
         /// </summary>
         public async Task<List<WeRoleDto>> GetPackageRoleLists(string no)
         {
-            return (await XmlModel(no)).AllRoles.Select(a => new WeRoleDto { Id = a.Id, RoleName = a.Name }).ToList();
+            return XmlModel(await FindXml(no)).AllRoles.Select(a => new WeRoleDto { Id = a.Id, RoleName = a.Name }).ToList();
         }
 
         /// <summary>
@@ -321,12 +321,13 @@ namespace WePlatform.WeLib.Package
         public async Task<PackageDetailDto> GetSolidifiedPackageDetail(string no)
         {
             var package = await Packages().FirstOrDefaultAsync(a => a.Id == no && a.PackageState == (int)DictConstants.IsSolidified.Solidified);
-            if (package == null || !await XmlRepository.GetAll().AnyAsync(a => a.PackageNo == no))
+            var xml = package == null ? null : await FindXml(no);
+            if (xml == null)
             {
                 CheckErrors($"未查询到编号为【{no}】的方案包详情，请确认方案包已固化！");
                 return null;
             }
-            return DetailOf(package, await XmlModel(no));
+            return DetailOf(package, XmlModel(xml));
         }
 
         private IQueryable<PackageInfo> Packages()
@@ -359,14 +360,17 @@ namespace WePlatform.WeLib.Package
         /// </summary>
         private async Task<PackageModel> ModelOf(PackageInfo package)
         {
-            return await XmlRepository.GetAll().AnyAsync(a => a.PackageNo == package.Id)
-                ? await XmlModel(package.Id)
-                : await BuildPackageModel(package);
+            var xml = await FindXml(package.Id);
+            return xml != null ? XmlModel(xml) : await BuildPackageModel(package);
         }
 
-        private async Task<PackageModel> XmlModel(string no)
+        private Task<PackageXmlInfo> FindXml(string no)
         {
-            var xml = await XmlRepository.FirstOrDefaultAsync(a => a.PackageNo == no);
+            return XmlRepository.FirstOrDefaultAsync(a => a.PackageNo == no);
+        }
+
+        private static PackageModel XmlModel(PackageXmlInfo xml)
+        {
             return new PackageModel().BuildPackageModelByXml(JsonObjectHelper.Str2Obj<WePackageXmlDto>(JsonObjectHelper.Obj2String(xml)) ?? new WePackageXmlDto());
         }
 
