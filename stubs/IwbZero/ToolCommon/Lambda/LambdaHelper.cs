@@ -113,11 +113,8 @@ namespace IwbZero.ToolCommon.Lambda
             if (type == typeof(string)) return Convert.ToString(value, CultureInfo.InvariantCulture);
             if (type.IsInstanceOfType(value)) return type == typeof(DateTime) ? Clock.Normalize((DateTime)value) : value;
             var text = Convert.ToString(value, CultureInfo.InvariantCulture).Trim();
-            if (type.IsEnum) return int.TryParse(text, out var number) ? System.Enum.ToObject(type, number) : System.Enum.Parse(type, text, true);
             if (type == typeof(bool)) return ToBool(text);
-            if (type == typeof(Guid)) return Guid.Parse(text);
             if (type == typeof(DateTime)) return Clock.Normalize(DateTime.Parse(text, CultureInfo.InvariantCulture));
-            if (type == typeof(DateTimeOffset)) return DateTimeOffset.Parse(text, CultureInfo.InvariantCulture);
             return Convert.ChangeType(value is string ? text : value, type, CultureInfo.InvariantCulture);
         }
 
