@@ -81,7 +81,7 @@ namespace WePlatform.Tests
         }
 
         [Fact]
-        public async Task Plan_tree_grows_from_the_seeded_root_and_children_block_a_delete()
+        public async Task Plan_tree_grows_from_the_seeded_root_and_children_block_a_delete_but_versions_go_with_it()
         {
             var client = await _host.SignIn();
             var top = await HostFixture.Ok(client, "EmergencyPlan/GetChildPlan", new { id = "#" });
@@ -96,7 +96,9 @@ namespace WePlatform.Tests
             Assert.False((await HostFixture.Call(client, "EmergencyPlan/Create", new { parentNo = "nope", name = "x" })).Value<bool>("success"));
             Assert.False((await HostFixture.Call(client, "EmergencyPlan/Delete", new { id = parent })).Value<bool>("success"));
             Assert.Contains(await HostFixture.Ok(client, "EmergencyPlan/GetSelectList"), i => (string)i["value"] == parent);
+            await HostFixture.Ok(client, "EmergencyPlan/UpdatePlanContent", new { planNo = child, keyWord = "k", planContent = "c" });
             await HostFixture.Ok(client, "EmergencyPlan/Delete", new { id = child });
+            Assert.Empty(await Contents(client, new { planNo = child }));
             await HostFixture.Ok(client, "EmergencyPlan/Delete", new { id = parent });
             Assert.DoesNotContain(await HostFixture.Ok(client, "EmergencyPlan/GetChildPlan", new { id = Root }), n => (string)n["id"] == parent);
         }

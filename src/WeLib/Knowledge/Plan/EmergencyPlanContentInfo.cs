@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Abp.Domain.Entities;
+using Microsoft.EntityFrameworkCore;
 
 namespace WePlatform.WeLib.Knowledge.Plan
 {
@@ -38,6 +39,7 @@ namespace WePlatform.WeLib.Knowledge.Plan
         public bool IsUse { get; set; }
 
         [ForeignKey("PlanNo")]
+        [DeleteBehavior(DeleteBehavior.Cascade)]
         public EmergencyPlanInfo PlanInfoInfo { get; set; }
     }
 }
