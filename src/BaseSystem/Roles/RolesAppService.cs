@@ -116,6 +116,18 @@ namespace WePlatform.BaseSystem.Roles
         [DisableAuditing]
         public override Task<RoleDto> GetDtoByNo(string no) => base.GetDtoByNo(no);
 
+        [AbpAuthorize("Pages.SystemMg.RoleMg.Query")]
+        [DisableAuditing]
+        public override Task<Role> GetEntity(EntityDto<int> input) => base.GetEntity(input);
+
+        [AbpAuthorize("Pages.SystemMg.RoleMg.Query")]
+        [DisableAuditing]
+        public override Task<Role> GetEntityById(int id) => base.GetEntityById(id);
+
+        [AbpAuthorize("Pages.SystemMg.RoleMg.Query")]
+        [DisableAuditing]
+        public override Task<Role> GetEntityByNo(string no) => base.GetEntityByNo(no);
+
         /// <summary>
         /// 角色名已被其他角色占用时报错
         /// </summary>

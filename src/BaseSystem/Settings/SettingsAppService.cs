@@ -119,6 +119,18 @@ namespace WePlatform.BaseSystem.Settings
             return MapToEntityDto(entity);
         }
 
+        [DisableAuditing]
+        [AbpAuthorize("Pages.SystemMg.SettingMg.Query")]
+        public override Task<SysSetting> GetEntity(EntityDto<long> input) => base.GetEntity(input);
+
+        [DisableAuditing]
+        [AbpAuthorize("Pages.SystemMg.SettingMg.Query")]
+        public override Task<SysSetting> GetEntityById(long id) => base.GetEntityById(id);
+
+        [DisableAuditing]
+        [AbpAuthorize("Pages.SystemMg.SettingMg.Query")]
+        public override Task<SysSetting> GetEntityByNo(string no) => base.GetEntityByNo(no);
+
         [AbpAuthorize("Pages.SystemMg.SettingMg.Update")]
         public async Task LoginImage(ImageDto input)
         {
