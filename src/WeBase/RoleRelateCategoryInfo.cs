@@ -24,10 +24,10 @@ namespace WePlatform.WeBase
         public string CategoryNo { get; set; }
 
         [ForeignKey("RoleNo")]
-        public BehaviorRoleInfo RoleInfo { get; set; }
+        public virtual BehaviorRoleInfo RoleInfo { get; set; }
 
         [ForeignKey("CategoryNo")]
-        public SceneCategoryInfo SceneCategoryInfo { get; set; }
+        public virtual SceneCategoryInfo SceneCategoryInfo { get; set; }
 
         /// <summary>
         /// 角色名称

@@ -47,7 +47,7 @@ namespace WePlatform.WeLib
         public int RoleLogicType { get; set; }
 
         [ForeignKey("SceneCategory")]
-        public SceneCategoryInfo SceneCategoryInfo { get; set; }
+        public virtual SceneCategoryInfo SceneCategoryInfo { get; set; }
 
         /// <summary>
         /// 场景类别名称

@@ -24,6 +24,6 @@ namespace WePlatform.WeLib
         public string RoleNo { get; set; }
 
         [ForeignKey("RoleNo")]
-        public BehaviorRoleInfo RoleInfo { get; set; }
+        public virtual BehaviorRoleInfo RoleInfo { get; set; }
     }
 }

@@ -45,7 +45,7 @@ namespace WePlatform.WeLib
         public string ComponentInfo { get; set; }
 
         [ForeignKey("SceneCategory")]
-        public SceneCategoryInfo SceneCategoryInfo { get; set; }
+        public virtual SceneCategoryInfo SceneCategoryInfo { get; set; }
 
         /// <summary>
         /// 分类名称

@@ -6,6 +6,7 @@ using Abp.EntityFrameworkCore;
 using Abp.Modules;
 using Abp.Reflection.Extensions;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.Extensions.Configuration;
 using WePlatform.Authorization;
 using WePlatform.Configuration;
@@ -35,7 +36,8 @@ namespace WePlatform.Web
             IocManager.RegisterAssemblyByConvention(typeof(WePlatformWebModule).GetAssembly());
             var connectionString = AppConfiguration.GetConnectionString("Default");
             EfCoreRepositoryRegistrar.RegisterDbContext(IocManager, () =>
-                new DbContextOptionsBuilder<WePlatformDbContext>().UseNpgsql(connectionString).Options);
+                new DbContextOptionsBuilder<WePlatformDbContext>().UseLazyLoadingProxies().UseNpgsql(connectionString)
+                    .ConfigureWarnings(w => w.Ignore(CoreEventId.LazyLoadOnDisposedContextWarning)).Options);
         }
 
         public override void PostInitialize()

@@ -144,6 +144,7 @@ namespace WePlatform.Tests
             // the category search takes in the categories below
             var id = (string)(await Ok(client, "Scene/GetAll", Search("sceneCategory", parent)))["items"].Single()["id"];
             Assert.Equal("v1:int:3,v2:str:x", Join(await Ok(client, "Scene/GetSceneVariable?no=" + id), "id", "type", "value"));
+            Assert.Equal(name + "c", (string)(await Ok(client, "Scene/GetDtoById?id=" + id))["sceneCategoryName"]);
 
             await Ok(client, "Scene/Update", new
             {

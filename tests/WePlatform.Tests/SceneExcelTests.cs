@@ -39,11 +39,12 @@ namespace WePlatform.Tests
         [Fact]
         public async Task Exported_scenes_import_back_creating_and_updating_scenes_behaviours_roles_and_weights()
         {
+            var client = await _host.SignIn();
             var u = Guid.NewGuid().ToString("N").Substring(0, 8);
             using (var db = Db())
             {
                 db.Add(new SceneCategoryInfo { Id = "R" + u, CategoryName = "root" + u, CategoryPath = "R" + u });
-                foreach (var c in new[] { "C1", "C2" })
+                foreach (var c in new[] { "C1", "C2", "C3" })
                     db.Add(new SceneCategoryInfo { Id = c + u, ParentNo = "R" + u, CategoryName = c, CategoryPath = $"R{u},{c}{u}" });
                 foreach (var (o, c) in new[] { ("O1", "C1"), ("O2", "C2"), ("O3", "C2") })
                 {
@@ -51,7 +52,7 @@ namespace WePlatform.Tests
                     db.Add(new RoleRelateCategoryInfo { RoleNo = o + u, CategoryNo = c + u });
                 }
                 db.Add(new BehaviorInfo { Id = "B1" + u, BehaviorName = "B1" + u, SceneCategory = "C1" + u, RuleKeyword = "k1" });
-                db.Add(new BehaviorInfo { Id = "B2" + u, BehaviorName = "B2" + u, SceneCategory = "C2" + u, RuleKeyword = "k2" });
+                db.Add(new BehaviorInfo { Id = "B2" + u, BehaviorName = "B2" + u, SceneCategory = "C3" + u, RuleKeyword = "k2" });
                 db.Add(new BehaviorRelateRoleInfo { BehaviorNo = "B1" + u, RoleNo = "O1" + u });
                 db.Add(new BehaviorRelateRoleInfo { BehaviorNo = "B2" + u, RoleNo = "O2" + u });
                 db.Add(new SceneInfo { Id = "S1" + u, Name = "S1" + u, SceneCategory = "C1" + u });
@@ -60,7 +61,6 @@ namespace WePlatform.Tests
                     db.Add(new SceneBehaviorInfo { SceneNo = s + u, BehaviorNo = b + u, BehaviorEvalType = t, BehaviorWeight = w });
                 await db.SaveChangesAsync();
             }
-            var client = await _host.SignIn();
 
             var template = await Download(client, (string)await HostFixture.Ok(client, "Scene/ExportTemplate"));
             Assert.Equal("Iwb_Scene_V1.0.0", template.GetSheet("Scene").GetRow(1).GetCell(26).StringCellValue);
@@ -77,6 +77,7 @@ namespace WePlatform.Tests
             string Text(int r, int c) => sheet.GetRow(r).GetCell(c).StringCellValue;
             Assert.Equal(new[] { "S1" + u, "S2" + u }, new[] { Text(3, 0), Text(5, 0) });
             Assert.Equal(new[] { "B1" + u, "B2" + u, "B2" + u, "B1" + u }, Enumerable.Range(3, 4).Select(r => Text(r, 6)));
+            Assert.Equal($"C3\n(C3{u})", Text(4, 8));
             Assert.Equal("ImportantNegative", Text(5, 13));
             Assert.Equal(50, sheet.GetRow(5).GetCell(14).NumericCellValue);
             Assert.Contains(Enumerable.Range(0, sheet.NumMergedRegions).Select(sheet.GetMergedRegion),

@@ -96,10 +96,10 @@ namespace WePlatform.WeLib.Package
         public string Remark { get; set; }
 
         [ForeignKey("SceneCategory")]
-        public SceneCategoryInfo SceneCategoryInfo { get; set; }
+        public virtual SceneCategoryInfo SceneCategoryInfo { get; set; }
 
         [ForeignKey("EngineModelNo")]
-        public EngineModelInfo EngineModelInfo { get; set; }
+        public virtual EngineModelInfo EngineModelInfo { get; set; }
 
         /// <summary>
         /// 场景类别名称

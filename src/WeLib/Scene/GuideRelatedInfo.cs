@@ -29,6 +29,6 @@ namespace WePlatform.WeLib.Scene
         public int RelatedType { get; set; }
 
         [ForeignKey("GuideNo")]
-        public GuideInfo GuideInfo { get; set; }
+        public virtual GuideInfo GuideInfo { get; set; }
     }
 }

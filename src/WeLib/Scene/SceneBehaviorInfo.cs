@@ -33,6 +33,6 @@ namespace WePlatform.WeLib.Scene
         public decimal BehaviorWeight { get; set; }
 
         [ForeignKey("BehaviorNo")]
-        public BehaviorInfo BehaviorInfo { get; set; }
+        public virtual BehaviorInfo BehaviorInfo { get; set; }
     }
 }

@@ -61,7 +61,7 @@ namespace WePlatform.WeLib.Scene
         public string Remark { get; set; }
 
         [ForeignKey("SceneCategory")]
-        public SceneCategoryInfo SceneCategoryInfo { get; set; }
+        public virtual SceneCategoryInfo SceneCategoryInfo { get; set; }
 
         /// <summary>
         /// 业务类型名称

@@ -41,7 +41,7 @@ namespace WePlatform.WeModel.Model
         public string EngineNo { get; set; }
 
         [ForeignKey("EngineNo")]
-        public EngineInfo EngineInfo { get; set; }
+        public virtual EngineInfo EngineInfo { get; set; }
 
         /// <summary>
         /// 引擎名称

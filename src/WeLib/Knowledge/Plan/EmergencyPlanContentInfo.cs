@@ -40,6 +40,6 @@ namespace WePlatform.WeLib.Knowledge.Plan
 
         [ForeignKey("PlanNo")]
         [DeleteBehavior(DeleteBehavior.Cascade)]
-        public EmergencyPlanInfo PlanInfoInfo { get; set; }
+        public virtual EmergencyPlanInfo PlanInfoInfo { get; set; }
     }
 }
