@@ -2,9 +2,11 @@ using Abp;
 using Abp.AspNetCore;
 using Abp.Dependency;
 using Abp.AspNetCore.Dependency;
+using Castle.Facilities.Logging;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using WePlatform.Web;
 
 System.AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
@@ -24,13 +26,17 @@ builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationSc
 builder.Services.AddAbpWithoutCreatingServiceProvider<WePlatformWebModule>();
 
 var app = builder.Build();
-app.UseAbp();
-System.IO.Directory.CreateDirectory(System.AppContext.BaseDirectory + "Download");
-app.UseStaticFiles(new StaticFileOptions
+IocManager.Instance.IocContainer.AddFacility<LoggingFacility>(f => f.LogUsing(new HostLoggerFactory(app.Services.GetRequiredService<ILoggerFactory>())));
+app.UseAbp(options => options.UseCastleLoggerFactory = false);
+foreach (var folder in new[] { "Download", "Upload" })
 {
-    FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(System.AppContext.BaseDirectory + "Download"),
-    RequestPath = "/Download"
-});
+    System.IO.Directory.CreateDirectory(System.AppContext.BaseDirectory + folder);
+    app.UseStaticFiles(new StaticFileOptions
+    {
+        FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(System.AppContext.BaseDirectory + folder),
+        RequestPath = "/" + folder
+    });
+}
 app.UseRouting();
 app.UseAuthentication();
 app.UseAuthorization();

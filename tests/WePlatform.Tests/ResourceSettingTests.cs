@@ -45,7 +45,7 @@ namespace WePlatform.Tests
         }
 
         [Fact]
-        public async Task A_sent_file_is_stored_and_resource_path_points_at_it()
+        public async Task A_sent_file_is_stored_and_served_at_its_resource_path()
         {
             var client = await _host.SignIn();
             var name = "Img" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -58,7 +58,7 @@ namespace WePlatform.Tests
                 new { maxResultCount = 10, keyWords = name, keyField = "ResourceName" }))["items"][0];
             var path = (string)dto["resourcePath"];
             Assert.EndsWith(".png", path);
-            Assert.Equal(Png, File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + path));
+            Assert.Equal(Png, await client.GetByteArrayAsync("/" + path));
 
             // Without a file, the path is kept as sent.
             await HostFixture.Ok(client, "EnvironResource/Update",
