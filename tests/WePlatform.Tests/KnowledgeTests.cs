@@ -96,7 +96,7 @@ namespace WePlatform.Tests
             Assert.False((await HostFixture.Call(client, "EmergencyPlan/Create", new { parentNo = "nope", name = "x" })).Value<bool>("success"));
             Assert.False((await HostFixture.Call(client, "EmergencyPlan/Delete", new { id = parent })).Value<bool>("success"));
             Assert.Contains(await HostFixture.Ok(client, "EmergencyPlan/GetSelectList"), i => (string)i["value"] == parent);
-            await HostFixture.Ok(client, "EmergencyPlan/UpdatePlanContent", new { planNo = child, keyWord = "k", planContent = "c" });
+            await HostFixture.Ok(client, "EmergencyPlan/UpdatePlanContent", new { planNo = child, planContent = "c" });
             await HostFixture.Ok(client, "EmergencyPlan/Delete", new { id = child });
             Assert.Empty(await Contents(client, new { planNo = child }));
             await HostFixture.Ok(client, "EmergencyPlan/Delete", new { id = parent });
@@ -133,7 +133,7 @@ namespace WePlatform.Tests
             var parent = await NewPlan(client, Root, HostFixture.Unique("关键词"));
             var child = await NewPlan(client, parent, HostFixture.Unique("子"));
             await HostFixture.Ok(client, "EmergencyPlan/UpdatePlanContent", new { planNo = parent, keyWord = "flood，fire", planContent = "a" });
-            await HostFixture.Ok(client, "EmergencyPlan/UpdatePlanContent", new { planNo = child, keyWord = "fires,smoke", planContent = "b" });
+            await HostFixture.Ok(client, "EmergencyPlan/UpdatePlanContent", new { planNo = child, keyWord = "wildfire,fires,smoke", planContent = "b" });
 
             Assert.Equal(2, (await Contents(client, new { planNo = parent })).Count());
             Assert.Single(await Contents(client, new { planNo = child }));

@@ -148,13 +148,14 @@ namespace WePlatform.Tests
 
             await Ok(client, "Scene/Update", new
             {
-                id, name, sceneCategory = category, guideNos = guides[1], environResourceNos = new[] { "E2", "E3" },
+                id, name = name + "<b>", sceneCategory = category, guideNos = guides[1], environResourceNos = new[] { "E2", "E3" },
                 sceneBehaviors = new[] { new { behaviorNo = b2, behaviorEvalType = 0, behaviorWeight = 4m } }
             });
             Assert.Equal($"{b2}:4:{name}b", Join(await Ok(client, "Scene/GetSceneBehavior?no=" + id), "behaviorNo", "behaviorWeight", "behaviorName"));
             Assert.Equal("E2,E3", await Sorted(client, "Scene/GetSceneEnvironResourceNos?no=" + id));
             Assert.Equal($"{guides[1]},{name}2", await Sorted(client, "Scene/GetSceneGuideByNo?no=" + id));
             Assert.Empty(await Ok(client, "Scene/GetSceneVariable?no=" + id));
+            Assert.Contains($"<option value=\"{id}\">{name}&lt;b&gt;</option>", (string)await Ok(client, "Scene/GetSelectStr"));
 
             await Ok(client, "Scene/Delete", new { id });
             Assert.Equal(JTokenType.Null, (await Ok(client, "Scene/GetDtoByNo?no=" + id)).Type);

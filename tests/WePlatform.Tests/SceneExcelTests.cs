@@ -113,10 +113,14 @@ namespace WePlatform.Tests
         }
 
         [Fact]
-        public async Task Import_refuses_an_xls_file_and_a_workbook_without_the_check_value()
+        public async Task Import_refuses_an_xls_file_a_workbook_without_the_check_value_and_a_user_without_scene_rights()
         {
             var client = await _host.SignIn();
             var raw = await File.ReadAllBytesAsync(AppContext.BaseDirectory + "Resources/Template/Scene.xlsx");
+            var user = HostFixture.Unique("u");
+            await HostFixture.Ok(client, "Users/Create", new { userName = user, name = user, password = "pw" });
+            var bare = await HostFixture.Call(await _host.SignIn(user, "pw"), "Scene/Import", Upload(raw, "xlsx"));
+            Assert.True(bare.Value<bool>("unAuthorizedRequest"));
 
             var xls = await HostFixture.Call(client, "Scene/Import", Upload(raw, "xls"));
             Assert.Equal("模板异常，请使用正确的模板填充数据后再导入。", (string)xls["error"]["message"]);

@@ -143,9 +143,10 @@ namespace WePlatform.WeLib.Knowledge
         }
 
         [AbpAuthorize("Pages.ResourceMg.GuideMg.KnowledgeMg.Delete")]
-        public override Task Delete(EntityDto<string> input)
+        public override async Task Delete(EntityDto<string> input)
         {
-            return DeleteEntity(input);
+            await DeleteEntity(input);
+            await KrpRepository.DeleteAsync(a => a.KnowledgeNo == input.Id);
         }
 
         [DisableAuditing]
@@ -174,6 +175,8 @@ namespace WePlatform.WeLib.Knowledge
         protected override KnowledgeDto MapToEntityDto(KnowledgeInfo entity)
         {
             var dto = base.MapToEntityDto(entity);
+            if (dto == null)
+                return null;
             // Issues one synchronous link query per entity. A page of N entries therefore costs N
             // extra queries in GetAll.
             List<string> plans = KrpRepository.GetAll().Where(a => a.KnowledgeNo == dto.Id).Select(a => a.PlanNo).ToList();

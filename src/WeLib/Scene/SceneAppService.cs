@@ -76,7 +76,7 @@ namespace WePlatform.WeLib.Scene
             var sl = "<option value=\"\" selected>请选择...</option>";
             foreach (var dto in list)
             {
-                sl += "<option value=\"" + dto.Id + "\">" + dto.Name + "</option>";
+                sl += "<option value=\"" + System.Net.WebUtility.HtmlEncode(dto.Id) + "\">" + System.Net.WebUtility.HtmlEncode(dto.Name) + "</option>";
             }
             return sl;
         }
@@ -398,7 +398,7 @@ namespace WePlatform.WeLib.Scene
         private string Password => ConfigurationManager.AppSettings["TEMPLATE.EXCEL.SCENE.CHECK.NO"] ??
                                    "Iwb_Scene_V1.0.0";
 
-        [AbpAuthorize]
+        [AbpAuthorize("Pages.ResourceMg.SceneMg.Create", "Pages.ResourceMg.SceneMg.Update", RequireAllPermissions = true)]
         [AuditLog("导入情景")]
         public async Task Import(UploadSceneDto input)
         {

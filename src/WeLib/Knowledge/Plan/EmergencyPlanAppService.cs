@@ -209,11 +209,11 @@ namespace WePlatform.WeLib.Knowledge.Plan
                 foreach (var st in input.KeyWords)
                 {
                     var k1 = st.Trim();
-                    // A comma is appended to both sides so that a keyword only matches when it
-                    // ends at a list boundary. For example "fire" matches "flood,fire" but not
-                    // "fires". Each keyword adds another Where, so all the keywords must be
-                    // present.
-                    result = result.Where(a => (a.KeyWord + ",").Contains(k1 + ","));
+                    // Commas are added around both sides so that a keyword only matches when it
+                    // starts and ends at a list boundary. For example "fire" matches "flood,fire" but
+                    // not "fires" or "wildfire". Each keyword adds another Where, so all the keywords
+                    // must be present.
+                    result = result.Where(a => ("," + a.KeyWord + ",").Contains("," + k1 + ","));
                 }
             // The version in use comes first. Skip defaults to 0 and Take defaults to 10.
             result = result.OrderByDescending(a => a.IsUse).ThenBy(a => a.PlanNo).ThenByDescending(a => a.Id).Skip(input.Skip??0 ).Take(input.Take??10 );
@@ -239,7 +239,7 @@ namespace WePlatform.WeLib.Knowledge.Plan
             var planContent = new EmergencyPlanContentInfo
             {
                 PlanNo = input.PlanNo,
-                KeyWord = input.KeyWord.Replace("，",","),
+                KeyWord = input.KeyWord?.Replace("，",","),
                 PlanContent = input.PlanContent,
                 Version = await GetVersion(input.PlanNo,input.BigVersion),
                 IsUse = true
