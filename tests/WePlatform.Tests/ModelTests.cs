@@ -43,7 +43,7 @@ namespace WePlatform.Tests
             Assert.Matches($"^{lib:D3}\\d{{7}}$", id);
             Assert.NotEqual(id, (string)made[1]["id"]);
             var item = (JObject)made[0].DeepClone();
-            var name = item[field] + " b";
+            var name = item[field] + " <b>";
             item[field] = name;
             await HostFixture.Ok(c, service + "/Update", item);
             Assert.Equal(name, (string)(await HostFixture.Ok(c, service + "/GetDto", new { id }))[field]);
@@ -56,7 +56,7 @@ namespace WePlatform.Tests
             var str = (string)await HostFixture.Ok(c, service + "/GetSelectStr");
             Assert.StartsWith("<option value=\"\" selected>", str);
             Assert.Contains(list, i => (string)i["value"] == id && (string)i["text"] == name);
-            Assert.Contains($"<option value=\"{id}\">{name}</option>", str);
+            Assert.Contains($"<option value=\"{id}\">{System.Net.WebUtility.HtmlEncode(name)}</option>", str);
 
             await HostFixture.Ok(c, service + "/Delete", new { id });
             Assert.Equal(JTokenType.Null, (await HostFixture.Ok(c, service + "/GetDtoById?id=" + id)).Type);

@@ -71,7 +71,7 @@ IwbPagedRequestDto, EngineComponentCreateDto, EngineComponentUpdateDto>,
             var s = "<option value=\"\" selected>请选择事务组件...</option>";
             foreach(var info in infos)
             {
-                s+="<option value=\""+info.Id+"\">"+info.Name+"</option>";
+                s+="<option value=\""+System.Net.WebUtility.HtmlEncode(info.Id)+"\">"+System.Net.WebUtility.HtmlEncode(info.Name)+"</option>";
             }
             return s;
         }

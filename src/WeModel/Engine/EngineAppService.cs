@@ -70,7 +70,7 @@ IwbPagedRequestDto, EngineCreateDto, EngineUpdateDto>, IEngineAppService
             var s = "<option value=\"\" selected>请选择...</option>";
             foreach(var info in infos)
             {
-                s+="<option value=\""+info.Id+"\">"+info.EngineName+"</option>";
+                s+="<option value=\""+System.Net.WebUtility.HtmlEncode(info.Id)+"\">"+System.Net.WebUtility.HtmlEncode(info.EngineName)+"</option>";
             }
             return s;
         }
