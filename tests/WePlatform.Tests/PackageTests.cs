@@ -63,6 +63,12 @@ namespace WePlatform.Tests
             Assert.Equal(new[] { 10m, 2.5m }, scenes.Select(s => (decimal)s["standardTotalScore"]));
 
             var sceneNo = (string)scenes[0]["sceneNo"];
+            // a question and an answer that only begin with stored ones get a scene and a linked behaviour of their own
+            var other = await Export(c, null, _u + "演练三", new { question = _u + "问一长", correctAnswer = _u + "答一长", standardTotalScore = 7 });
+            var otherNo = (string)(await HostFixture.Raw(c, "SjPackage/QueryByNo?no=" + other))["sceneList"].Single()["sceneNo"];
+            Assert.Equal(_u + "问一", (string)(await HostFixture.Ok(c, "Scene/GetDtoById?id=" + sceneNo))["name"]);
+            var link = (await HostFixture.Ok(c, "Scene/GetSceneBehavior?no=" + otherNo)).Single();
+            Assert.Equal((_u + "答一长", 7m), ((string)link["behaviorName"], (decimal)link["behaviorWeight"]));
             Assert.Equal(no, await Export(c, no, _u + "演练二",
                 new { sceneNo, question = _u + "问一", section = "报警", correctAnswer = _u + "答一改", standardTotalScore = 12 }));
             var again = await HostFixture.Raw(c, "SjPackage/Query", new { id = no });

@@ -121,8 +121,8 @@ namespace WePlatform.DataCenter.SjPackage
 
                 await PackageRepository.UpdateAsync(package);
 
-                var packageXml = await XmlRepository.FirstOrDefaultAsync(a => a.PackageNo == input.PackageNo);
-                // Throws when an existing package has no stored XML row.
+                // An existing package with no stored XML row gets one.
+                var packageXml = await XmlRepository.FirstOrDefaultAsync(a => a.PackageNo == input.PackageNo) ?? new PackageXmlInfo { PackageNo = package.Id };
                 packageXml.PackageXml = xmlDto.PackageXml;
                 packageXml.FlowXml = xmlDto.FlowXml;
                 packageXml.SceneXml = xmlDto.SceneXml;
@@ -132,7 +132,7 @@ namespace WePlatform.DataCenter.SjPackage
                 packageXml.ComponentXml = xmlDto.ComponentXml;
                 packageXml.AllRoles = xmlDto.AllRoles;
 
-                await XmlRepository.UpdateAsync(packageXml);
+                await XmlRepository.InsertOrUpdateAsync(packageXml);
             }
 
             return package.Id;
@@ -370,7 +370,7 @@ namespace WePlatform.DataCenter.SjPackage
                 Id = scene.SceneNo.IsEmpty() ? $"SN{index}" : scene.SceneNo,
                 No = $"SN{index}",
                 SceneCategory = flow.SceneCategory,
-                Name = scene.Question.Length > 50 ? scene.Question.Substring(0, 49) : scene.Question,
+                Name = scene.Question.Length > 50 ? scene.Question.Substring(0, 50) : scene.Question,
                 SceneTag = scene.Section,
                 SceneType = (int)SceneType.DisPlay,
                 _description = scene.Question,
@@ -410,10 +410,8 @@ namespace WePlatform.DataCenter.SjPackage
         /// <returns></returns>
         private async Task<SceneInfo> SaveScene(SceneModel s)
         {
-            // Matches by id, or by the new scene name starting with an existing scene's name. An
-            // unrelated stored scene whose name is a prefix of this one is therefore reused and
-            // overwritten. An empty stored name is a prefix of every name.
-            var sceneEntity = await SceneRepository.FirstOrDefaultAsync(a => a.Id == s.Id || s.Name.StartsWith(a.Name));
+            // Matches by id, or by a stored scene of the same name.
+            var sceneEntity = await SceneRepository.FirstOrDefaultAsync(a => a.Id == s.Id || a.Name == s.Name);
             if (sceneEntity == null)
             {
                 sceneEntity = new SceneInfo
@@ -452,11 +450,10 @@ namespace WePlatform.DataCenter.SjPackage
         private async Task<BehaviorInfo> SaveBehavior(BehaviorModel b, string sceneNo)
         {
 
-            // Uses the same id-or-name-prefix match as the scene lookup. A behaviour stored under
-            // another scene can be picked up here. In that case only its name and description
-            // change, and no new scene link is made.
+            // Uses the same id-or-name match as the scene lookup. A behaviour stored under another
+            // scene can be picked up here; it is then linked to this scene as well.
             var behaviorEntity = await BehaviorRepository.FirstOrDefaultAsync(a =>
-              a.Id == b.Id || b.Name.StartsWith(a.BehaviorName));
+              a.Id == b.Id || a.BehaviorName == b.Name);
 
             if (behaviorEntity == null)
             {
@@ -486,13 +483,22 @@ namespace WePlatform.DataCenter.SjPackage
                 {
                     behaviorEntity.BehaviorName = b.Name;
                     behaviorEntity.Description = b.Description;
-                    // A behaviour found by name may have no link to this scene. The weight is then
-                    // not stored anywhere for this scene.
+                    // A behaviour found by name may have no link to this scene yet; the link is made then.
                     var sceneBehavior = await SbRepository.FirstOrDefaultAsync(a => a.SceneNo == sceneNo && a.BehaviorNo == behaviorEntity.Id);
                     if (sceneBehavior != null)
                     {
                         sceneBehavior.BehaviorWeight = b.Weights;
                         await SbRepository.UpdateAsync(sceneBehavior);
+                    }
+                    else
+                    {
+                        await SbRepository.InsertAsync(new SceneBehaviorInfo
+                        {
+                            BehaviorNo = behaviorEntity.Id,
+                            SceneNo = sceneNo,
+                            BehaviorEvalType = (int)EvalType.System,
+                            BehaviorWeight = b.Weights
+                        });
                     }
                 }
             }
