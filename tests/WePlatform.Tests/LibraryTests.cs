@@ -59,6 +59,7 @@ namespace WePlatform.Tests
 
             await Ok(client, "SceneCategory/Delete", new { id = child });
             await Refused(client, "SceneCategory/Delete", new { id = child });
+            Assert.Equal("未查询到父类别！", (string)(await Call(client, "SceneCategory/Create", new { parentNo = child, categoryName = name }))["error"]["message"]);
         }
 
         [Fact]

@@ -163,10 +163,12 @@ namespace WePlatform.WeBase.BehaviorRole
             RoleRelateCategoryInfo roleCategory =
                 await RoleCategoryRepository.FirstOrDefaultAsync(a => a.Id == input.RelateNo);
             // A null link (unknown RelateNo) also compares unequal here, so the branch runs
-            // whenever the stored category differs from the requested one.
+            // whenever the stored category differs from the requested one; there is then no old
+            // link to remove.
             if (roleCategory?.CategoryNo != input.SceneCategory)
             {
-                await RoleCategoryRepository.DeleteAsync(roleCategory);
+                if (roleCategory != null)
+                    await RoleCategoryRepository.DeleteAsync(roleCategory);
                 // After removing the old link, the role may already be linked to the target
                 // category through another link; only if not is a new link created.
                 roleCategory =
@@ -236,7 +238,7 @@ namespace WePlatform.WeBase.BehaviorRole
                 entities.Select(a => new BehaviorRoleDto
                 {
                     RelateNo = a.Id,
-                    Id = a.RoleInfo.Id,
+                    Id = a.RoleInfo?.Id,
                     RoleName = a.RoleName,
                     SceneCategory = a.CategoryNo,
                     SceneCategoryName = a.SceneCategoryName,

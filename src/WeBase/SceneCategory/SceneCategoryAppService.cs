@@ -91,6 +91,10 @@ namespace WePlatform.WeBase.SceneCategory
             // The Id must be set before the path is built, because the path ends with it.
             input.Id = AppGuidManager.GetNextRecordId(DataLibType.SceneCategory);
             var parent = await GetEntityById(input.ParentNo);
+            if (parent == null)
+            {
+                CheckErrors("未查询到父类别！");
+            }
             // The path is the parent's path with this Id appended. For example, parent "R,A" and
             // new Id "B" give "R,A,B". Any CategoryPath sent by the client is overwritten here.
             input.CategoryPath = $"{parent.CategoryPath},{input.Id.ToString()}";
