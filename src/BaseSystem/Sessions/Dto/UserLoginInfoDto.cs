@@ -56,6 +56,7 @@ namespace WePlatform.BaseSystem.Sessions.Dto
 
             return new UserLoginInfoDto
             {
+                Id = abpSession.UserId.Value,
                 Name = abpSession.RealName,
                 UserName = abpSession.UserName,
                 EmailAddress = abpSession.EmailAddress,
