@@ -339,15 +339,15 @@ namespace WePlatform.WeLib.Behavior
             }
 
             //角色
-            var query2 = RelateRoleRepository.GetAllIncluding(a => a.RoleInfo).Where(a => a.BehaviorNo == dto.Id);
+            var roleQuery = RelateRoleRepository.GetAllIncluding(a => a.RoleInfo).Where(a => a.BehaviorNo == dto.Id);
             // BehaviorRoleNos and BehaviorRoleNames stay unset when the behaviour has no role
             // links. Otherwise both are comma-joined in the same order, for example "R1,R2" with
             // "Admin,User".
-            if (query2.Any())
+            if (roleQuery.Any())
             {
                 var roleNos = "";
                 var roleNames = "";
-                foreach (var item in query2)
+                foreach (var item in roleQuery)
                 {
                     roleNos += (roleNos == "" ? "" : ",") + item.RoleNo;
                     roleNames += (roleNames == "" ? "" : ",") + item.RoleInfo.RoleName;
@@ -429,8 +429,7 @@ namespace WePlatform.WeLib.Behavior
         [AbpAuthorize("Pages.ResourceMg.BehaviorMg.Query")]
         public override async Task<BehaviorInfo> GetEntityById(string id)
         {
-            var model = await Repository.FirstOrDefaultAsync(a => a.Id == id);
-            return model;
+            return await Repository.FirstOrDefaultAsync(a => a.Id == id);
         }
 
         /// <summary>
@@ -517,17 +516,14 @@ namespace WePlatform.WeLib.Behavior
 
         public async Task<List<string>> GetRoleNos(string no)
         {
-            var model = (await RelateRoleRepository.GetAllListAsync(a => a.BehaviorNo == no)).Select(a => a.RoleNo)
+            return (await RelateRoleRepository.GetAllListAsync(a => a.BehaviorNo == no)).Select(a => a.RoleNo)
                 .ToList();
-
-            return model;
         }
 
         public async Task<List<string>> GetKnowledgeNos(string no)
         {
-            var model = (await BkRepository.GetAllListAsync(a => a.BehaviorNo == no)).Select(a => a.KnowledgeNo)
+            return (await BkRepository.GetAllListAsync(a => a.BehaviorNo == no)).Select(a => a.KnowledgeNo)
                 .ToList();
-            return model;
         }
     }
 }

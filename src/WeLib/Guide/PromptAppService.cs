@@ -132,8 +132,7 @@ namespace WePlatform.WeLib.Guide
         [AbpAuthorize("Pages.ResourceMg.GuideMg.PromptMg.Query")]
         public override async Task<GuideInfo> GetEntity(EntityDto<string> input)
         {
-            var entity = await GetEntityById(input.Id);
-            return entity;
+            return await GetEntityById(input.Id);
         }
 
         [DisableAuditing]
@@ -141,8 +140,7 @@ namespace WePlatform.WeLib.Guide
         public override async Task<GuideInfo> GetEntityById(string id)
         {
             // Returns null when no record has this id; no exception is thrown here.
-            var entity = await Repository.FirstOrDefaultAsync(x => x.Id == id);
-            return entity;
+            return await Repository.FirstOrDefaultAsync(x => x.Id == id);
         }
 
         [DisableAuditing]

@@ -62,9 +62,9 @@ namespace WePlatform.WeLib.Scene
         {
             var list = await Repository.GetAllListAsync();
             var sl = new List<SelectListItem> { new SelectListItem { Text = "请选择...", Value = "", Selected = true } };
-            foreach (var dto in list)
+            foreach (var info in list)
             {
-                sl.Add(new SelectListItem { Value = dto.Id, Text = dto.Name });
+                sl.Add(new SelectListItem { Value = info.Id, Text = info.Name });
             }
             return sl;
         }
@@ -74,9 +74,9 @@ namespace WePlatform.WeLib.Scene
         {
             var list = await Repository.GetAllListAsync();
             var sl = "<option value=\"\" selected>请选择...</option>";
-            foreach (var dto in list)
+            foreach (var info in list)
             {
-                sl += "<option value=\"" + System.Net.WebUtility.HtmlEncode(dto.Id) + "\">" + System.Net.WebUtility.HtmlEncode(dto.Name) + "</option>";
+                sl += "<option value=\"" + System.Net.WebUtility.HtmlEncode(info.Id) + "\">" + System.Net.WebUtility.HtmlEncode(info.Name) + "</option>";
             }
             return sl;
         }
@@ -252,12 +252,12 @@ namespace WePlatform.WeLib.Scene
         [AbpAuthorize("Pages.ResourceMg.SceneMg.Query")]
         public override async Task<PagedResultDto<SceneDto>> GetAll(IwbPagedRequestDto input)
         {
-            var filteredUsers = CreateFilteredQuery(input);
-            var resultCount = await AsyncQueryableExecuter.CountAsync(filteredUsers);
-            var users = await AsyncQueryableExecuter.ToListAsync(ApplyPaging(ApplySorting(filteredUsers, input), input));
+            var filteredScenes = CreateFilteredQuery(input);
+            var resultCount = await AsyncQueryableExecuter.CountAsync(filteredScenes);
+            var scenes = await AsyncQueryableExecuter.ToListAsync(ApplyPaging(ApplySorting(filteredScenes, input), input));
             return new PagedResultDto<SceneDto>(
                 resultCount,
-                users.Select(MapToEntityDto).ToList()
+                scenes.Select(MapToEntityDto).ToList()
                 );
         }
 
@@ -378,8 +378,7 @@ namespace WePlatform.WeLib.Scene
         public async Task<List<string>> GetSceneEnvironResourceNos(string no)
         {
             var type = EnumHelper.ToInt(DataLibType.Scene);
-            var erInfo = (await ErrRepository.GetAllListAsync(a => a.RelatedNo == no && a.RelatedType == type)).Select(a => a.EnvironResourceNo).ToList();
-            return erInfo;
+            return (await ErrRepository.GetAllListAsync(a => a.RelatedNo == no && a.RelatedType == type)).Select(a => a.EnvironResourceNo).ToList();
         }
 
         [DisableAuditing]
@@ -485,7 +484,7 @@ namespace WePlatform.WeLib.Scene
                     scene.SceneTag = ExcelHelper.GenerateCell(row, ++columnIndex).StringCellValue ?? "";
                     scene.Description = ExcelHelper.GenerateCell(row, ++columnIndex).StringCellValue ?? "";
                     scene.Variable = CheckString(ExcelHelper.GenerateCell(row, ++columnIndex).StringCellValue ?? "");
-                    scene.SceneType = 1;
+                    scene.SceneType = (int)SceneType.DisPlay;
                     await Repository.InsertAndGetIdAsync(scene);
                 }
                 else
@@ -680,8 +679,8 @@ namespace WePlatform.WeLib.Scene
         {
             var query = CreateFilteredQuery(input);
             query = query.OrderBy(a => a.Id);
-            var users = await AsyncQueryableExecuter.ToListAsync(query);
-            if (users.Count <= 0)
+            var scenes = await AsyncQueryableExecuter.ToListAsync(query);
+            if (scenes.Count <= 0)
             {
                 CheckErrors("没有可导出的数据，请重置搜索条件！");
                 return "";
@@ -690,10 +689,10 @@ namespace WePlatform.WeLib.Scene
             var work = ExcelHelper.CreateWorkBook07(path);
             var sheet = work.GetSheet("Scene");
             int index = 3;
-            int appendRow = users.Count;
+            int appendRow = scenes.Count;
             if (appendRow > 1)
                 ExcelHelper.InsertRows(sheet, index, appendRow - 1);
-            foreach (var scene in users)
+            foreach (var scene in scenes)
             {
                 ExportScene(sheet, scene, ref index);
             }

@@ -208,12 +208,12 @@ namespace WePlatform.WeLib.Knowledge.Plan
             if (!input.IsGlobal && (input.KeyWords != null && input.KeyWords.Any()))
                 foreach (var st in input.KeyWords)
                 {
-                    var k1 = st.Trim();
+                    var keyword = st.Trim();
                     // Commas are added around both sides so that a keyword only matches when it
                     // starts and ends at a list boundary. For example "fire" matches "flood,fire" but
                     // not "fires" or "wildfire". Each keyword adds another Where, so all the keywords
                     // must be present.
-                    result = result.Where(a => ("," + a.KeyWord + ",").Contains("," + k1 + ","));
+                    result = result.Where(a => ("," + a.KeyWord + ",").Contains("," + keyword + ","));
                 }
             // The version in use comes first. Skip defaults to 0 and Take defaults to 10.
             result = result.OrderByDescending(a => a.IsUse).ThenBy(a => a.PlanNo).ThenByDescending(a => a.Id).Skip(input.Skip??0 ).Take(input.Take??10 );
@@ -316,7 +316,7 @@ namespace WePlatform.WeLib.Knowledge.Plan
             {
                 v += 0.01M;
             }
-            return Convert.ToString(v.ToString("0.00"));
+            return v.ToString("0.00");
         }
         #endregion 
     }

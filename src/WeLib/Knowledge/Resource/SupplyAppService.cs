@@ -135,8 +135,7 @@ namespace WePlatform.WeLib.Knowledge.Resource
         {
             // Returns null when no record has this ID, and MapToEntityDto then receives that null
             // in GetDtoById and GetDto.
-            var entity = await Repository.FirstOrDefaultAsync(x => x.Id == id);
-            return entity;
+            return await Repository.FirstOrDefaultAsync(x => x.Id == id);
         }
 
         [DisableAuditing]
@@ -147,8 +146,7 @@ namespace WePlatform.WeLib.Knowledge.Resource
             // querying with an empty field name.
             if (string.IsNullOrEmpty(KeyFiledName))
                 ThrowError("NoKeyFieldName", true);
-            var entity = await base.GetEntityByNo(no);
-            return entity;
+            return await base.GetEntityByNo(no);
         }
 
     }
