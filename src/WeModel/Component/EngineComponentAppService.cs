@@ -110,10 +110,9 @@ IwbPagedRequestDto, EngineComponentCreateDto, EngineComponentUpdateDto>,
             query = ApplyPaging(query, input);
             var entities = await AsyncQueryableExecuter.ToListAsync(query);
 
-            var dto = new PagedResultDto<EngineComponentDto>(
+            return new PagedResultDto<EngineComponentDto>(
                 count,
                 entities.Select(MapToEntityDto).ToList());
-            return dto;
         }
 
         [Abp.Auditing.DisableAuditing]

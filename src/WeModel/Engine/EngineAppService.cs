@@ -129,10 +129,9 @@ new string[] {
             query = ApplyPaging(query, input);
             var entities = await AsyncQueryableExecuter.ToListAsync(query);
 
-            var dto = new PagedResultDto<EngineDto>(
+            return new PagedResultDto<EngineDto>(
                 count,
                 entities.Select(MapToEntityDto).ToList());
-            return dto;
         }
 
         [Abp.Auditing.DisableAuditing]

@@ -73,8 +73,8 @@ namespace WePlatform.WeModel.Eval
             // first number already exists in the repository, a second one is drawn before the
             // entity is created.
             input.Id = AppGuidManager.GetNextRecordId(DataLibType.EvalModel);
-            var exitInfo = await this.Repository.FirstOrDefaultAsync(a => a.Id == input.Id);
-            if (exitInfo != null)
+            var existInfo = await this.Repository.FirstOrDefaultAsync(a => a.Id == input.Id);
+            if (existInfo != null)
             {
                 input.Id = await AppGuidManager.GetNextRecordIdAsync(DataLibType.EvalModel);
             }
@@ -145,8 +145,7 @@ namespace WePlatform.WeModel.Eval
         public override async Task<EvalModelInfo> GetEntityById(string id)
         {
             // Returns null when no model has this id.
-            var entity = await this.Repository.FirstOrDefaultAsync(a => a.Id == id);
-            return entity;
+            return await this.Repository.FirstOrDefaultAsync(a => a.Id == id);
         }
 
         [DisableAuditing]
