@@ -146,7 +146,7 @@ namespace WePlatform.DataCenter.Package
                 return null;
             }
 
-            var detailRtn = new WePackageDetailDto
+            return new WePackageDetailDto
             {
                 PackageNo = package.PackageNo,
                 AssessRoleNames = package.AssessRoleNames,
@@ -172,8 +172,6 @@ namespace WePlatform.DataCenter.Package
                 Guides = package.Guides,
                 EnvironResources = package.EnvironResources
             };
-
-            return detailRtn;
         }
     }
 }

@@ -300,8 +300,8 @@ namespace WePlatform.DataCenter.SjPackage
                 // This reads the first block of the first round. Its FlowNos holds the
                 // comma-joined flow ids written by GetPackageContentInfo, and with one flow that
                 // is a single id.
-                var pk = pModel?.Children?.FirstOrDefault()?.Children?.FirstOrDefault();
-                var flowNo = pk?.FlowNos;
+                var block = pModel?.Children?.FirstOrDefault()?.Children?.FirstOrDefault();
+                var flowNo = block?.FlowNos;
                 var sf = await FlowRepository.FirstOrDefaultAsync(a => a.Id == flowNo);
                 // When the flow row is missing, the scenes are not rebuilt, and the package XML is
                 // generated from the stored structure alone.
@@ -312,7 +312,7 @@ namespace WePlatform.DataCenter.SjPackage
                     sf.FlowName = "题库_沙盘演练（" + input.Title + "）";
                     sf.ContentInfo = GetFlowContentInfo(flow);
                     await FlowRepository.UpdateAsync(sf);
-                    pk.Children = new List<SceneFlowModel> { flow };
+                    block.Children = new List<SceneFlowModel> { flow };
                 }
                 return pModel;
             }
