@@ -58,7 +58,7 @@ namespace WePlatform.WeBase.BehaviorRole
         public override async Task<List<SelectListItem>> GetSelectList()
         {
             List<BehaviorRoleInfo> list = await Repository.GetAllListAsync();
-            List<SelectListItem> returnStr = new List<SelectListItem>
+            List<SelectListItem> selectList = new List<SelectListItem>
             {
                 new SelectListItem
                 {
@@ -69,13 +69,13 @@ namespace WePlatform.WeBase.BehaviorRole
             };
             foreach (BehaviorRoleInfo item in list)
             {
-                returnStr.Add(new SelectListItem
+                selectList.Add(new SelectListItem
                 {
                     Value = item.Id,
                     Text = item.RoleName
                 });
             }
-            return returnStr;
+            return selectList;
         }
 
         [DisableAuditing]

@@ -97,7 +97,7 @@ namespace WePlatform.WeBase.SceneCategory
             }
             // The path is the parent's path with this Id appended. For example, parent "R,A" and
             // new Id "B" give "R,A,B". Any CategoryPath sent by the client is overwritten here.
-            input.CategoryPath = $"{parent.CategoryPath},{input.Id.ToString()}";
+            input.CategoryPath = $"{parent.CategoryPath},{input.Id}";
             await base.CreateEntity(input);
         }
 
