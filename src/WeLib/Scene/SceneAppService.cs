@@ -782,14 +782,14 @@ namespace WePlatform.WeLib.Scene
             ExcelHelper.BuildListData(tempSheet, ddl, ref index);
             var region = ExcelHelper.GetCellRegion(3, 65536, 3, 3);
             var eRegion = ExcelHelper.GetCellRegion(3, 65536, 9, 9);
-            var validation1 = ExcelHelper.CreateValidationConstraint(sheet, ddl.Name);
-            ExcelHelper.SetCellDropdownList07(sheet, validation1, region, "请选择情景的场景类别...", "情景场景类别");
-            ExcelHelper.SetCellDropdownList07(sheet, validation1, eRegion, "请选择行为的场景类别...", "行为场景类别");
+            var categoryValidation = ExcelHelper.CreateValidationConstraint(sheet, ddl.Name);
+            ExcelHelper.SetCellDropdownList07(sheet, categoryValidation, region, "请选择情景的场景类别...", "情景场景类别");
+            ExcelHelper.SetCellDropdownList07(sheet, categoryValidation, eRegion, "请选择行为的场景类别...", "行为场景类别");
             var roleRegion = ExcelHelper.GetCellRegion(3, 65536, 12, 12);
             var rule = $"INDIRECT(ADDRESS(ROW(),COLUMN()-3))";
             var cpFormula = $@"MID({rule}, FIND(""("", {rule}) + 1, FIND("")"",{rule}) - FIND(""("", {rule}) - 1)";
-            var validation2 = ExcelHelper.CreateLinkValidationConstraint(sheet, cpFormula);
-            ExcelHelper.SetCellDropdownList07(sheet, validation2, roleRegion, "请在下拉框里选择行为的处理角色... \r\n(需要先选择行为的场景类别)", "行为角色");
+            var roleValidation = ExcelHelper.CreateLinkValidationConstraint(sheet, cpFormula);
+            ExcelHelper.SetCellDropdownList07(sheet, roleValidation, roleRegion, "请在下拉框里选择行为的处理角色... \r\n(需要先选择行为的场景类别)", "行为角色");
             //行为类型
             ExcelHelper.SetCellDropdownList07(sheet, 14, 14, Enum.GetNames(typeof(BehaviorScoreType)),
                     "请选择情景行为类型... \r\nNormal：正向行为(加分) \r\nNegative：负向行为(减分)  \r\nImportantNegative：关键性负向行为（0分）", 2, "情景行为类型");
