@@ -467,13 +467,7 @@ namespace WePlatform.DataCenter.SjPackage
                     BehaviorTag = ""
                 };
                 await BehaviorRepository.InsertAndGetIdAsync(behaviorEntity);
-                await SbRepository.InsertAsync(new SceneBehaviorInfo
-                {
-                    BehaviorNo = behaviorEntity.Id,
-                    SceneNo = sceneNo,
-                    BehaviorEvalType = (int)EvalType.System,
-                    BehaviorWeight = b.Weights
-                });
+                await LinkToScene();
             }
             else
             {
@@ -492,18 +486,20 @@ namespace WePlatform.DataCenter.SjPackage
                     }
                     else
                     {
-                        await SbRepository.InsertAsync(new SceneBehaviorInfo
-                        {
-                            BehaviorNo = behaviorEntity.Id,
-                            SceneNo = sceneNo,
-                            BehaviorEvalType = (int)EvalType.System,
-                            BehaviorWeight = b.Weights
-                        });
+                        await LinkToScene();
                     }
                 }
             }
 
             return behaviorEntity;
+
+            Task LinkToScene() => SbRepository.InsertAsync(new SceneBehaviorInfo
+            {
+                BehaviorNo = behaviorEntity.Id,
+                SceneNo = sceneNo,
+                BehaviorEvalType = (int)EvalType.System,
+                BehaviorWeight = b.Weights
+            });
         }
 
         /// <summary>
